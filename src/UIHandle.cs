@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using SocialConnector;
 using RENTAREL;
 using DG.Tweening;
 public class UIHandle : MonoBehaviour {

@@ -28,7 +28,7 @@ namespace Network {
         
 
 
-        string m_Path = "https://rank-service.example";
+        string m_Path = Environment.GetEnvironmentVariable("RANK_SERVICE_URL") ?? "https://rank-service.example";
         
 
         string m_TestPath = "http://192.168.1.229:10801";

@@ -1,4 +1,3 @@
-using DG.Tweening.Plugins.Options;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;

@@ -381,7 +381,7 @@ namespace RENTAREL
         /// <param name="rota"></param>
         /// <param name="parent"></param>
         /// <returns></returns>
-        public GameObject ResourcesLoad(string str, Vector3 pos, Quaternion rota, Transform parent)
+        public GameObject ResourcesLoad(string str, Vector3 pos, Quaternion rota, Transform parent = null)
         {
             return __ResourcesLoad(str, pos, rota, parent);
         }

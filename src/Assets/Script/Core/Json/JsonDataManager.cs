@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using LitJson;
+using RENTAREL;
 using UnityEngine;
 
 

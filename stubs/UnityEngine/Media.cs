@@ -1,0 +1,221 @@
+// Stand-in for Unity's rendering, audio and animation components: textures (decoded and encoded by StbImageSharp
+// and StbImageWriteSharp), sprites, materials, cameras, renderers, AudioSource, Animator, ParticleSystem.
+// Nothing is drawn or heard: each keeps what it is told, and a render texture reads back blank.
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+
+    public partial class Texture : Object
+    {
+        public virtual int width { get; set; }
+        public virtual int height { get; set; }
+    }
+
+    public partial class Texture2D : Texture
+    {
+        /// <summary>RGBA, 4 bytes a pixel, rows from the bottom as in Unity.</summary>
+        internal byte[] m_pixels;
+        public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
+
+        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, false) { }
+        public Texture2D(int width, int height, TextureFormat format, bool mipChain)
+        {
+            this.width = width; this.height = height; this.format = format;
+            m_pixels = new byte[Math.Max(0, width * height * 4)];
+        }
+
+        /// <summary>Decodes a PNG or JPEG and takes its size; false (and unchanged) when the bytes are no image.</summary>
+        public bool LoadImage(byte[] data)
+        {
+            if (data == null || data.Length == 0) return false;
+            try
+            {
+                var img = StbImageSharp.ImageResult.FromMemory(data, StbImageSharp.ColorComponents.RedGreenBlueAlpha);
+                width = img.Width; height = img.Height;
+                m_pixels = new byte[img.Data.Length];
+                int row = width * 4;
+                for (int y = 0; y < height; y++) Array.Copy(img.Data, y * row, m_pixels, (height - 1 - y) * row, row);
+                return true;
+            }
+            catch (Exception) { return false; }
+        }
+
+        public byte[] EncodeToPNG()
+        {
+            int row = width * 4;
+            var top = new byte[m_pixels.Length];
+            for (int y = 0; y < height; y++) Array.Copy(m_pixels, y * row, top, (height - 1 - y) * row, row);
+            using (var ms = new MemoryStream())
+            {
+                new StbImageWriteSharp.ImageWriter().WritePng(top, width, height, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, ms);
+                return ms.ToArray();
+            }
+        }
+
+        public Color GetPixel(int x, int y)
+        {
+            int i = (y * width + x) * 4;
+            return new Color(m_pixels[i] / 255f, m_pixels[i + 1] / 255f, m_pixels[i + 2] / 255f, m_pixels[i + 3] / 255f);
+        }
+        public void SetPixel(int x, int y, Color c)
+        {
+            int i = (y * width + x) * 4;
+            m_pixels[i] = (byte)(Mathf.Clamp01(c.r) * 255); m_pixels[i + 1] = (byte)(Mathf.Clamp01(c.g) * 255);
+            m_pixels[i + 2] = (byte)(Mathf.Clamp01(c.b) * 255); m_pixels[i + 3] = (byte)(Mathf.Clamp01(c.a) * 255);
+        }
+
+        /// <summary>Copies a rectangle of the active render texture (blank here: nothing is rendered) into this texture.</summary>
+        public void ReadPixels(Rect source, int destX, int destY)
+        {
+            var src = RenderTexture.active;
+            for (int y = 0; y < (int)source.height; y++)
+                for (int x = 0; x < (int)source.width; x++)
+                    if (destX + x < width && destY + y < height) SetPixel(destX + x, destY + y, format == TextureFormat.RGB24 ? Color.black : Color.clear);
+        }
+        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) => ReadPixels(source, destX, destY);
+        public void Apply() { }
+        public void Apply(bool updateMipmaps) { }
+    }
+
+    public partial class RenderTexture : Texture
+    {
+        public static RenderTexture active { get; set; }
+        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
+    }
+
+    public sealed partial class Sprite : Object
+    {
+        public Texture2D texture { get; private set; }
+        public Rect rect { get; private set; }
+        public Vector2 pivot { get; private set; }
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
+            new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), name = texture?.name };
+    }
+
+    public partial class Material : Object
+    {
+        public Color color = Color.white;
+        public Texture mainTexture;
+        public Material() { }
+        public Material(Material source) { color = source.color; mainTexture = source.mainTexture; name = source.name; }
+    }
+
+    public sealed partial class AudioClip : Object
+    {
+        public float length { get; internal set; }
+    }
+
+    public sealed partial class TextAsset : Object
+    {
+        public TextAsset() : this("") { }
+        public TextAsset(string text) { this.text = text; }
+        public string text { get; }
+        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text);
+    }
+
+    public partial class Behaviour
+    {
+        internal virtual void OnBecameActive() { }
+        internal virtual void OnBecameInactive() { }
+    }
+
+    public partial class Renderer : Component
+    {
+        public bool enabled = true;
+        public Material material;
+        public Material sharedMaterial { get => material; set => material = value; }
+        public Material[] materials { get => material == null ? new Material[0] : new[] { material }; set => material = value.Length > 0 ? value[0] : null; }
+    }
+    public partial class MeshRenderer : Renderer { }
+    public partial class SkinnedMeshRenderer : Renderer { }
+    public partial class MeshFilter : Component { }
+
+    /// <summary>Plays from Play until the clip's length has passed (real time), or until Stop when looping.</summary>
+    public partial class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public bool loop;
+        public bool playOnAwake;
+        public float volume = 1;
+        public bool mute;
+        public float pitch = 1;
+        [NonSerialized] bool m_playing;
+        [NonSerialized] float m_started;
+        public bool isPlaying => m_playing && clip != null && gameObject.activeInHierarchy && (loop || Time.unscaledTime - m_started < clip.length);
+        public void Play() { m_playing = true; m_started = Time.unscaledTime; }
+        public void Stop() { m_playing = false; }
+        public void Pause() { m_playing = false; }
+        public void PlayOneShot(AudioClip c) { }
+        internal override void OnBecameActive() { if (playOnAwake && clip != null && !m_playing) Play(); }
+        internal override void OnBecameInactive() { m_playing = false; }
+    }
+
+    /// <summary>Keeps the triggers, state and speed it is given.</summary>
+    public partial class Animator : Behaviour
+    {
+        public float speed = 1;
+        public string lastTrigger { get; private set; }
+        public string currentState { get; private set; }
+        public void SetTrigger(string name) { lastTrigger = name; }
+        public void ResetTrigger(string name) { if (lastTrigger == name) lastTrigger = null; }
+        public void SetBool(string name, bool value) { }
+        public void SetFloat(string name, float value) { }
+        public void SetInteger(string name, int value) { }
+        public void Play(string stateName) => Play(stateName, -1, 0);
+        public void Play(string stateName, int layer) => Play(stateName, layer, 0);
+        public void Play(string stateName, int layer, float normalizedTime) { currentState = stateName; }
+    }
+
+    public partial class ParticleSystem : Component
+    {
+        public Color startColor = Color.white;
+        public bool isPlaying { get; private set; }
+        public void Play() { isPlaying = true; }
+        public void Stop() { isPlaying = false; }
+    }
+
+    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+
+    public partial class Camera : Behaviour
+    {
+        public float fieldOfView = 60;
+        public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0);
+        public float nearClipPlane = 0.3f, farClipPlane = 1000;
+        public bool orthographic;
+        public float orthographicSize = 5;
+        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
+        public RenderTexture targetTexture;
+        public float aspect => (float)Screen.width / Screen.height;
+
+        /// <summary>The enabled camera of an active object tagged MainCamera.</summary>
+        public static Camera main
+        {
+            get
+            {
+                foreach (var go in Player.SceneObjects)
+                    if (go.tag == "MainCamera" && go.activeInHierarchy) { var c = go.GetComponent<Camera>(); if (c != null && c.enabled) return c; }
+                return null;
+            }
+        }
+
+        /// <summary>Viewport point by the perspective projection: (0,0) bottom left, (1,1) top right, z the distance along the view.</summary>
+        public Vector3 WorldToViewportPoint(Vector3 position)
+        {
+            Vector3 v = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+            if (orthographic)
+                return new Vector3(0.5f + v.x / (orthographicSize * aspect) * 0.5f, 0.5f + v.y / orthographicSize * 0.5f, v.z);
+            float t = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+            float z = Math.Abs(v.z) < 1e-6f ? 1e-6f : v.z;
+            return new Vector3(0.5f + v.x / (z * t * aspect) * 0.5f, 0.5f + v.y / (z * t) * 0.5f, v.z);
+        }
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            var p = WorldToViewportPoint(position);
+            return new Vector3(p.x * Screen.width, p.y * Screen.height, p.z);
+        }
+        public void Render() { }
+    }
+}
