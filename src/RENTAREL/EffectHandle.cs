@@ -260,9 +260,8 @@ namespace RENTAREL
             Debug.Log("全部删除特效 ");
             if (m_listObj != null && m_listObj.Count > 0)
             {
-                // RemoveMySelf removes from m_listObj while this loop walks forward, so every
-                // other entry is skipped.
-                for (int i = 0; i < m_listObj.Count; i++)
+                // RemoveMySelf removes from m_listObj, so the loop walks backward.
+                for (int i = m_listObj.Count - 1; i >= 0; i--)
                 {
                     if (m_listObj[i] != null)
                     {

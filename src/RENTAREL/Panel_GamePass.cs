@@ -96,8 +96,6 @@ namespace RENTAREL
                     beiShu = 3;
                 else if (imgZhuan.rotation.eulerAngles.z >= 0f && imgZhuan.rotation.eulerAngles.z <= 39f)
                     beiShu = 3;
-                // The multiplier is applied to the boosted score here, but the reward added on
-                // claim is not boosted.
                 txtADCoin.text = score * beiShu + "";
             }
             // The total is refreshed every frame even after the dial stops.
@@ -115,7 +113,7 @@ namespace RENTAREL
             ToolsManager.Instance.PlayAudio(2);
             // Stopping the dial first freezes beiShu at the value the player saw.
             isZhuan = false;
-            gameData.coin += MainManager.Instance.GetSocre() * beiShu;
+            gameData.coin += score * beiShu;
             // The level only advances when IsCoinLv returns false.
             if (!MainManager.Instance.IsCoinLv())
             {
@@ -138,7 +136,7 @@ namespace RENTAREL
             {
                 gameData.currentLV += 1;
             }
-            gameData.coin += MainManager.Instance.GetSocre();
+            gameData.coin += score;
             if (gameData.currentLV == 2)
             {
                 gameData.coin += 600;

@@ -307,7 +307,7 @@ namespace RENTAREL
         {
             // Child transforms are digit slots in hierarchy order, and the number is right-aligned
             // into the last slots. With 5 slots and num 42 the offset is 3, so digits go to slots
-            // 3 and 4. Slots 0 and 1 are hidden, and slot 2 keeps whatever state it had.
+            // 3 and 4. Slots 0 to 2 are hidden.
             List<RawImage> rawList = new List<RawImage>();
             // For a negative num the '-' sign is one more character, so it takes a slot and its
             // own "Num/-" load.
@@ -324,6 +324,10 @@ namespace RENTAREL
             int offset = rawList.Count - numStr.Length;
             if (offset >= 0)
             {
+                for (int i = 0; i < offset; i++)
+                {
+                    rawList[i].gameObject.SetActive(false);
+                }
                 for (int i = 0; i < numStr.Length; i++)
                 {
                     if (rawList.Count > i + offset)
@@ -344,10 +348,6 @@ namespace RENTAREL
                         
                     }
 
-                    if (i < offset)
-                    {
-                        rawList[i].gameObject.SetActive(false);
-                    }
                 }
             }
             else

@@ -187,7 +187,11 @@ namespace UnityEngine
             Time.deltaTime = dt;
             Time.time += dt;
             Input.DispatchUI();
-            foreach (var mb in LiveBehaviours()) if (!mb.m_started && mb.isActiveAndEnabled && mb) { mb.m_started = true; Call(mb, "Start"); }
+            for (bool again = true; again;)
+            {
+                again = false;
+                foreach (var mb in LiveBehaviours()) if (!mb.m_started && mb.isActiveAndEnabled && mb) { mb.m_started = again = true; Call(mb, "Start"); }
+            }
             ForEachBehaviour("Update");
             foreach (var mb in s_behaviours.ToArray())
                 foreach (var co in mb.m_coroutines.ToArray()) co.Step();

@@ -1,0 +1,59 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+/// <summary>Runs the example program as a user does: typed commands on its standard input, a fresh
+/// PERSISTENT_DATA_PATH, and the printed log and screens read back.</summary>
+public sealed class GameRun
+{
+    public string Persistent { get; }
+    public string Output { get; private set; }
+
+    public GameRun()
+    {
+        Persistent = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(Persistent);
+    }
+
+    /// <summary>Writes GameData.json before the run (coins, level...), as a saved game.</summary>
+    public GameRun WithGameData(string json)
+    {
+        File.WriteAllText(Path.Combine(Persistent, "GameData.json"), json);
+        return this;
+    }
+
+    public string GameData => File.ReadAllText(Path.Combine(Persistent, "GameData.json"));
+
+    public string Run(string commands, string scene = "MainScene", params (string name, string value)[] env)
+    {
+        var psi = new ProcessStartInfo("dotnet")
+        {
+            RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
+            WorkingDirectory = AppContext.BaseDirectory,
+        };
+        psi.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Example.dll"));
+        if (scene != null) psi.ArgumentList.Add(scene);
+        psi.Environment["PERSISTENT_DATA_PATH"] = Persistent;
+        foreach (var (name, value) in env) psi.Environment[name] = value;
+        using (var p = Process.Start(psi))
+        {
+            var stderr = p.StandardError.ReadToEndAsync();
+            p.StandardInput.Write(commands.Replace("\r", "") + "\nquit\n");
+            p.StandardInput.Close();
+            Output = p.StandardOutput.ReadToEnd();
+            if (!p.WaitForExit(120000)) { p.Kill(); throw new TimeoutException(Output); }
+            Output += stderr.Result;
+        }
+        return Output;
+    }
+
+    /// <summary>The last screen printed by `show`.</summary>
+    public string LastScreen
+    {
+        get
+        {
+            int start = Output.LastIndexOf("--- screen ---", StringComparison.Ordinal);
+            return start < 0 ? "" : Output.Substring(start);
+        }
+    }
+}
