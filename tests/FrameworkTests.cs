@@ -158,10 +158,6 @@ public class FrameworkTests : IDisposable
     [Fact]
     public void F3_PictureNumbersFillEverySlotAndTextEffectsCarryTheirText()
     {
-        // The digits, as the boot copies them from StreamingAssets into the persistent bundle folder.
-        Directory.CreateDirectory(Persistent("Android"));
-        foreach (string f in Directory.GetFiles(Path.Combine(Application.streamingAssetsPath, "Android")))
-            File.Copy(f, Persistent("Android/" + Path.GetFileName(f)), true);
         Transform slots = Ui("slots").transform;
         for (int i = 0; i < 3; i++) new GameObject("n" + i, typeof(RectTransform), typeof(RawImage)).transform.SetParent(slots, false);
         RawImage[] raws = slots.GetComponentsInChildren<RawImage>(true);

@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 
 /// <summary>The example's main scene, built once in the test process and started (MainMono.Start sets the
@@ -12,7 +13,11 @@ public static class MainSceneFixture
         lock (s_lock)
         {
             if (s_built) return;
-            GameDataTests.UseTempDataFolder();
+            // The digit bundles, as the boot copies them from StreamingAssets into the persistent bundle folder.
+            string bundles = Path.Combine(Application.persistentDataPath, "Android");
+            Directory.CreateDirectory(bundles);
+            foreach (string f in Directory.GetFiles(Path.Combine(Application.streamingAssetsPath, "Android")))
+                File.Copy(f, Path.Combine(bundles, Path.GetFileName(f)), true);
             Scenes.Register();
             Player.LoadScene(Scenes.Main);
             Player.RunFrames(2);

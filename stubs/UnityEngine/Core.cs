@@ -28,7 +28,6 @@ namespace UnityEngine
         public override bool Equals(object o) => o is Object other ? this == other : (o == null && !IsAlive);
         public override int GetHashCode() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
         public override string ToString() => name + " (" + GetType().Name + ")";
-        public int GetInstanceID() => GetHashCode();
 
         public static void Destroy(Object obj) { Destroy(obj, 0); }
         public static void Destroy(Object obj, float t)
@@ -38,7 +37,6 @@ namespace UnityEngine
             else Player.QueueDestroy(obj);
         }
         public static void DestroyImmediate(Object obj) { if (obj) Player.DestroyNow(obj); }
-        public static void DontDestroyOnLoad(Object obj) { }
 
         public static Object Instantiate(Object original) => Player.Clone(original, null, null, null, false);
         public static Object Instantiate(Object original, Transform parent) => Player.Clone(original, parent, null, null, false);
@@ -56,13 +54,6 @@ namespace UnityEngine
             foreach (var go in Player.SceneObjects)
                 if (go.activeInHierarchy) { var c = go.GetComponent(type); if (c != null) return c; }
             return null;
-        }
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            var list = new List<T>();
-            foreach (var go in Player.SceneObjects)
-                if (go.activeInHierarchy) foreach (var c in go.m_components) if (c is T t && c) list.Add(t);
-            return list.ToArray();
         }
     }
 
@@ -96,8 +87,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public bool activeSelf => m_activeSelf;
         public bool activeInHierarchy => IsAlive && m_activeSelf && (m_transform.m_parent == null || m_transform.m_parent.gameObject.activeInHierarchy);
-        public bool isStatic { get; set; }
-        public bool CompareTag(string t) => tag == t;
 
         public void SetActive(bool value)
         {
@@ -150,7 +139,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_transform.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => m_transform.GetComponentInParent<T>();
 
-        public void SendMessage(string method, object value = null) => Player.Send(this, method, value);
 
         /// <summary>Finds an active scene object by name, or by a path whose first part is a root object.</summary>
         public static GameObject Find(string name)
@@ -169,9 +157,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject FindWithTag(string tag) => Player.SceneObjects.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Player.SceneObjects.Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
     }
 
     public partial class Component : Object
@@ -183,7 +168,6 @@ namespace UnityEngine
         internal override string GetName() => m_gameObject?.name ?? "";
         internal override void SetName(string value) { if (m_gameObject != null) m_gameObject.name = value; }
         public string tag { get => m_gameObject.tag; set => m_gameObject.tag = value; }
-        public bool CompareTag(string t) => m_gameObject.tag == t;
         public T GetComponent<T>() => m_gameObject.GetComponent<T>();
         public Component GetComponent(Type type) => m_gameObject.GetComponent(type);
         public Component GetComponent(string type) => m_gameObject.GetComponent(type);
@@ -192,7 +176,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive) => m_gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_gameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => m_gameObject.GetComponentInParent<T>();
-        public void SendMessage(string method, object value = null) => m_gameObject.SendMessage(method, value);
     }
 
     public partial class Behaviour : Component
@@ -244,32 +227,19 @@ namespace UnityEngine
             if (co != null) co.m_methodName = methodName;
             return co;
         }
-        public void StopCoroutine(Coroutine co) { if (co != null) co.Stop(); }
-        public void StopCoroutine(IEnumerator routine) { foreach (var c in m_coroutines.ToArray()) if (c.m_root == routine) c.Stop(); }
-        public void StopCoroutine(string methodName) { foreach (var c in m_coroutines.ToArray()) if (c.m_methodName == methodName) c.Stop(); }
-        public void StopAllCoroutines() { foreach (var c in m_coroutines.ToArray()) c.Stop(); }
 
-        public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, -1);
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
+        public void Invoke(string methodName, float time)
         {
             var m = Player.FindMethod(GetType(), methodName);
             if (m == null) { Debug.LogError("Trying to Invoke method: " + GetType().Name + "." + methodName + " couldn't be called."); return; }
-            m_invokes.Add(new Player.Timer { owner = this, name = methodName, due = Time.time + time, repeat = repeatRate, action = () => m.Invoke(this, null) });
+            m_invokes.Add(new Player.Timer { owner = this, name = methodName, due = Time.time + time, action = () => m.Invoke(this, null) });
         }
         public void CancelInvoke() { m_invokes.Clear(); }
         public void CancelInvoke(string methodName) { m_invokes.RemoveAll(t => t.name == methodName); }
-        public bool IsInvoking(string methodName) => m_invokes.Any(t => t.name == methodName);
-        public bool IsInvoking() => m_invokes.Count > 0;
     }
 
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
     [AttributeUsage(AttributeTargets.Field)]
     public class RangeAttribute : Attribute { public readonly float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public class RequireComponent : Attribute { public RequireComponent(Type t) { } }
-    [AttributeUsage(AttributeTargets.Class)] public class DisallowMultipleComponent : Attribute { }
-    [AttributeUsage(AttributeTargets.Method)] public class ContextMenu : Attribute { public ContextMenu(string name) { } }
 }

@@ -11,9 +11,7 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public static partial class Input
@@ -29,15 +27,12 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) => button == 0 && s_held;
         public static bool GetMouseButtonUp(int button) => button == 0 && s_up;
         public static int touchCount => s_held || s_up ? 1 : 0;
-        public static bool touchSupported => true;
         public static Touch GetTouch(int index) => new Touch
         {
-            fingerId = 0, position = s_position, deltaPosition = s_position - s_lastPosition, tapCount = 1,
+            fingerId = 0, position = s_position,
             phase = s_down ? TouchPhase.Began : s_up ? TouchPhase.Ended : s_position != s_lastPosition ? TouchPhase.Moved : TouchPhase.Stationary,
         };
         public static bool GetKeyDown(KeyCode key) => s_keysDown.Contains(key);
-        public static bool GetKey(KeyCode key) => s_keysDown.Contains(key);
-        public static bool anyKeyDown => s_down || s_keysDown.Count > 0;
 
         internal static bool PointerOverUI => s_overUI && (s_held || s_up);
 
@@ -122,7 +117,5 @@ namespace UnityEngine
             public bool IsPointerOverGameObject() => Input.PointerOverUI;
             public bool IsPointerOverGameObject(int pointerId) => Input.PointerOverUI;
         }
-        public class BaseEventData { }
-        public class PointerEventData : BaseEventData { public Vector2 position; }
     }
 }

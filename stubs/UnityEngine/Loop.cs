@@ -16,7 +16,6 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1;
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
-        public static float realtimeSinceStartup => unscaledTime;
         public static float fixedTime { get; internal set; }
         public static int frameCount { get; internal set; }
     }
@@ -27,8 +26,6 @@ namespace UnityEngine
         internal readonly float m_seconds;
         public WaitForSeconds(float seconds) { m_seconds = seconds; }
     }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -42,22 +39,9 @@ namespace UnityEngine
         public WaitUntil(Func<bool> predicate) { m_predicate = predicate; }
         public override bool keepWaiting => !m_predicate();
     }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_predicate;
-        public WaitWhile(Func<bool> predicate) { m_predicate = predicate; }
-        public override bool keepWaiting => m_predicate();
-    }
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float m_until;
-        public WaitForSecondsRealtime(float time) { m_until = Time.unscaledTime + time; }
-        public override bool keepWaiting => Time.unscaledTime < m_until;
-    }
     public partial class AsyncOperation : YieldInstruction
     {
         public virtual bool isDone => true;
-        public virtual float progress => isDone ? 1 : 0;
     }
 
     /// <summary>A running coroutine: a stack of enumerators, resumed by the player loop when its wait is over.</summary>
@@ -115,18 +99,13 @@ namespace UnityEngine
         }
     }
 
-    public struct Scene { public string name; public bool IsValid() => name != null; }
 
     namespace SceneManagement
     {
-        public enum LoadSceneMode { Single, Additive }
         public static partial class SceneManager
         {
             /// <summary>At the end of the frame the current scene's objects are destroyed and the named scene is built.</summary>
             public static void LoadScene(string sceneName) { Player.s_pendingScene = sceneName; }
-            public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadScene(sceneName);
-            public static void LoadScene(int index) => LoadScene(Player.s_sceneOrder[index]);
-            public static Scene GetActiveScene() => new Scene { name = Player.CurrentScene };
         }
     }
 
@@ -137,7 +116,7 @@ namespace UnityEngine
     public static partial class Player
     {
         public const float FrameTime = 1f / 60f;
-        internal class Timer { public MonoBehaviour owner; public string name; public float due; public float repeat; public Action action; }
+        internal class Timer { public MonoBehaviour owner; public string name; public float due; public Action action; }
 
         static readonly List<GameObject> s_scene = new List<GameObject>();
         static readonly Dictionary<string, Action> s_scenes = new Dictionary<string, Action>();
@@ -147,8 +126,6 @@ namespace UnityEngine
         static readonly List<Timer> s_timers = new List<Timer>();
         static readonly List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
         static float s_fixedAccumulator;
-        static readonly object s_lock = new object();
-        static readonly List<Action> s_mainThread = new List<Action>();
 
         public static string CurrentScene { get; private set; }
         /// <summary>Every object of the playing scene, in creation order.</summary>
@@ -169,7 +146,6 @@ namespace UnityEngine
         /// <summary>Runs one frame of 1/60 s.</summary>
         public static void RunFrame()
         {
-            RunQueued();
             float dt = FrameTime * Time.timeScale;
             Time.unscaledDeltaTime = FrameTime;
             Time.unscaledTime += FrameTime;
@@ -212,14 +188,6 @@ namespace UnityEngine
             PlayerPrefs.Save();
         }
 
-        /// <summary>Runs an action on the loop's thread at the start of the next frame (for background work).</summary>
-        internal static void Post(Action a) { lock (s_lock) s_mainThread.Add(a); }
-        static void RunQueued()
-        {
-            Action[] list;
-            lock (s_lock) { list = s_mainThread.ToArray(); s_mainThread.Clear(); }
-            foreach (var a in list) a();
-        }
 
         static void EndOfFrame()
         {
@@ -253,7 +221,7 @@ namespace UnityEngine
                 foreach (var t in mb.m_invokes.ToArray())
                 {
                     if (Time.time < t.due || !mb.m_invokes.Contains(t)) continue;
-                    if (t.repeat > 0) t.due += t.repeat; else mb.m_invokes.Remove(t);
+                    mb.m_invokes.Remove(t);
                     Guard(t.action);
                 }
             }
@@ -423,7 +391,7 @@ namespace UnityEngine
             if (src.transform is RectTransform) go.AddComponent(typeof(RectTransform));
             var t = go.transform; var st = src.transform;
             t.m_localPosition = st.m_localPosition; t.m_localRotation = st.m_localRotation; t.m_localScale = st.m_localScale;
-            if (st is RectTransform srt && t is RectTransform drt) { drt.sizeDelta = srt.sizeDelta; drt.anchorMin = srt.anchorMin; drt.anchorMax = srt.anchorMax; drt.pivot = srt.pivot; }
+            if (st is RectTransform srt && t is RectTransform drt) { drt.sizeDelta = srt.sizeDelta; }
             map[st] = t;
             foreach (var c in src.m_components)
             {

@@ -55,11 +55,6 @@ namespace UnityEngine
             }
         }
 
-        public Color GetPixel(int x, int y)
-        {
-            int i = (y * width + x) * 4;
-            return new Color(m_pixels[i] / 255f, m_pixels[i + 1] / 255f, m_pixels[i + 2] / 255f, m_pixels[i + 3] / 255f);
-        }
         public void SetPixel(int x, int y, Color c)
         {
             int i = (y * width + x) * 4;
@@ -126,30 +121,21 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public Material material;
-        public Material sharedMaterial { get => material; set => material = value; }
-        public Material[] materials { get => material == null ? new Material[0] : new[] { material }; set => material = value.Length > 0 ? value[0] : null; }
     }
     public partial class MeshRenderer : Renderer { }
     public partial class SkinnedMeshRenderer : Renderer { }
-    public partial class MeshFilter : Component { }
 
     /// <summary>Plays from Play until the clip's length has passed (real time), or until Stop when looping.</summary>
     public partial class AudioSource : Behaviour
     {
         public AudioClip clip;
         public bool loop;
-        public bool playOnAwake;
-        public float volume = 1;
-        public bool mute;
-        public float pitch = 1;
         [NonSerialized] bool m_playing;
         [NonSerialized] float m_started;
         public bool isPlaying => m_playing && clip != null && gameObject.activeInHierarchy && (loop || Time.unscaledTime - m_started < clip.length);
         public void Play() { m_playing = true; m_started = Time.unscaledTime; }
         public void Stop() { m_playing = false; }
         public void Pause() { m_playing = false; }
-        public void PlayOneShot(AudioClip c) { }
-        internal override void OnBecameActive() { if (playOnAwake && clip != null && !m_playing) Play(); }
         internal override void OnBecameInactive() { m_playing = false; }
     }
 
@@ -160,10 +146,6 @@ namespace UnityEngine
         public string lastTrigger { get; private set; }
         public string currentState { get; private set; }
         public void SetTrigger(string name) { lastTrigger = name; }
-        public void ResetTrigger(string name) { if (lastTrigger == name) lastTrigger = null; }
-        public void SetBool(string name, bool value) { }
-        public void SetFloat(string name, float value) { }
-        public void SetInteger(string name, int value) { }
         public void Play(string stateName) => Play(stateName, -1, 0);
         public void Play(string stateName, int layer) => Play(stateName, layer, 0);
         public void Play(string stateName, int layer, float normalizedTime) { currentState = stateName; }
@@ -177,17 +159,13 @@ namespace UnityEngine
         public void Stop() { isPlaying = false; }
     }
 
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 
     public partial class Camera : Behaviour
     {
         public float fieldOfView = 60;
         public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0);
-        public float nearClipPlane = 0.3f, farClipPlane = 1000;
         public bool orthographic;
         public float orthographicSize = 5;
-        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-        public RenderTexture targetTexture;
         public float aspect => (float)Screen.width / Screen.height;
 
         /// <summary>The enabled camera of an active object tagged MainCamera.</summary>
@@ -211,11 +189,5 @@ namespace UnityEngine
             float z = Math.Abs(v.z) < 1e-6f ? 1e-6f : v.z;
             return new Vector3(0.5f + v.x / (z * t * aspect) * 0.5f, 0.5f + v.y / (z * t) * 0.5f, v.z);
         }
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            var p = WorldToViewportPoint(position);
-            return new Vector3(p.x * Screen.width, p.y * Screen.height, p.z);
-        }
-        public void Render() { }
     }
 }

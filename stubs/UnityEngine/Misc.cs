@@ -14,11 +14,7 @@ namespace UnityEngine
     {
         static string s_persistent;
         public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static bool isPlaying => true;
-        public static bool isMobilePlatform => true;
         public static int targetFrameRate { get; set; } = -1;
-        public static string version => "1.0";
-        public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
         public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
         /// <summary>PERSISTENT_DATA_PATH, else `persistent/` beside the program; made if missing.</summary>
         public static string persistentDataPath
@@ -34,7 +30,6 @@ namespace UnityEngine
                 return s_persistent;
             }
         }
-        public static void OpenURL(string url) => Debug.Log("[OpenURL] " + url);
         public static void Quit() => Player.Quit();
     }
 
@@ -43,8 +38,6 @@ namespace UnityEngine
         public static int width => 1080;
         public static int height => 2248;
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
-        public static bool fullScreen { get; set; } = true;
-        public static int sleepTimeout { get; set; }
     }
 
     public static partial class QualitySettings
@@ -56,13 +49,9 @@ namespace UnityEngine
     {
         public static void Log(object message) => Console.WriteLine(message);
         public static void Log(object message, Object context) => Log(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-        public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
         public static void LogError(object message) => Console.WriteLine("Error: " + message);
         public static void LogError(object message, Object context) => LogError(message);
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
         public static void LogException(Exception e) => Console.WriteLine("Exception: " + e);
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
     }
 
     public static partial class PlayerPrefs
@@ -81,14 +70,9 @@ namespace UnityEngine
         static string Get(string key, string type) => Values.TryGetValue(key, out var v) && v[0] == type ? v[1] : null;
 
         public static void SetInt(string key, int value) => Values[key] = new[] { "int", value.ToString(System.Globalization.CultureInfo.InvariantCulture) };
-        public static void SetFloat(string key, float value) => Values[key] = new[] { "float", value.ToString("R", System.Globalization.CultureInfo.InvariantCulture) };
         public static void SetString(string key, string value) => Values[key] = new[] { "string", value ?? "" };
         public static int GetInt(string key, int defaultValue = 0) => Get(key, "int") is string s ? int.Parse(s, System.Globalization.CultureInfo.InvariantCulture) : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) => Get(key, "float") is string s ? float.Parse(s, System.Globalization.CultureInfo.InvariantCulture) : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Get(key, "string") ?? defaultValue;
-        public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) => Values.Remove(key);
-        public static void DeleteAll() => Values.Clear();
         public static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
         /// <summary>Host side: forget what is in memory, so that the next read comes from the file (a new start).</summary>
         internal static void Reload() { s_values = null; }

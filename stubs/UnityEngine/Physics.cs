@@ -10,11 +10,8 @@ namespace UnityEngine
     public partial class Rigidbody : Component
     {
         public Vector3 velocity;
-        public Vector3 angularVelocity;
         public float mass = 1;
         public float drag;
-        public float angularDrag = 0.05f;
-        public bool useGravity = true;
         public bool isKinematic;
         [NonSerialized] internal Vector3 m_force;
 
@@ -30,7 +27,6 @@ namespace UnityEngine
             }
         }
         public Vector3 position { get => transform.position; set => transform.position = value; }
-        public void MovePosition(Vector3 p) => transform.position = p;
     }
 
     public partial class Collider : Component
@@ -61,13 +57,11 @@ namespace UnityEngine
         public Collider collider { get; internal set; }
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
-        public Rigidbody rigidbody => collider.attachedRigidbody;
         public Vector3 relativeVelocity { get; internal set; }
     }
 
     public static partial class Physics
     {
-        public static Vector3 gravity = new Vector3(0, -9.81f, 0);
         static HashSet<(Collider, Collider)> s_contacts = new HashSet<(Collider, Collider)>();
 
         /// <summary>One fixed step: moves the bodies, then sends Enter/Stay/Exit for the pairs that touch.</summary>

@@ -30,12 +30,8 @@ namespace UnityEngine.Events
 
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
     public partial class Canvas : Behaviour
     {
-        public RenderMode renderMode;
-        public Camera worldCamera;
-        public int sortingOrder;
     }
 }
 
@@ -44,7 +40,6 @@ namespace UnityEngine.UI
     public partial class Graphic : UIBehaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
         public RectTransform rectTransform => transform as RectTransform;
     }
     public partial class MaskableGraphic : Graphic { }
@@ -52,7 +47,6 @@ namespace UnityEngine.UI
     public partial class Text : MaskableGraphic
     {
         public string text = "";
-        public int fontSize = 14;
     }
 
     public partial class Image : MaskableGraphic
@@ -71,7 +65,6 @@ namespace UnityEngine.UI
     public partial class RawImage : MaskableGraphic
     {
         public Texture texture;
-        public Rect uvRect = new Rect(0, 0, 1, 1);
         public void SetNativeSize()
         {
             if (texture != null && transform is RectTransform rt) rt.sizeDelta = new Vector2(texture.width, texture.height);
@@ -92,13 +85,11 @@ namespace UnityEngine.UI
 
     public partial class InputField : Selectable
     {
-        public class SubmitEvent : UnityEvent<string> { }
         public class OnChangeEvent : UnityEvent<string> { }
         [SerializeField] string m_text = "";
         public Text textComponent;
         public Graphic placeholder;
         public int characterLimit;
-        public SubmitEvent onEndEdit = new SubmitEvent();
         public OnChangeEvent onValueChanged = new OnChangeEvent();
         public string text
         {
@@ -117,10 +108,7 @@ namespace UnityEngine.UI
 
     public partial class CanvasScaler : UIBehaviour
     {
-        public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
-        public ScaleMode uiScaleMode;
         public Vector2 referenceResolution = new Vector2(800, 600);
-        public float matchWidthOrHeight;
     }
 
     public partial class GraphicRaycaster : UIBehaviour { }

@@ -1,0 +1,52 @@
+using System;
+using System.IO;
+using Xunit;
+
+// G1 (issue 6): the boot scene copies the bundles and tables, checks the hot-update server and goes on to the menu.
+public class BootTests
+{
+    static readonly string Server = new Uri(Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../stubs/HotFixServer/"))).AbsoluteUri;
+    const string Menu = "Panel_Main(Clone)/panel/imgBg/txtLv = ";
+
+    static string Persisted(GameRun run, string file) => Path.Combine(run.Persistent, "Android", file);
+
+    [Fact]
+    public void StartWithoutUpdateCopiesBundlesAndTablesThenShowsTheMenu()
+    {
+        var run = new GameRun();
+        run.Run("click btnStart\nwait 1\nshow", scene: null);
+        Assert.Contains(Menu, run.LastScreen);
+        foreach (string name in new[] { "0", "9", "-" })
+            Assert.True(File.Exists(Persisted(run, name + ".assetbundle")), name);
+        Assert.Contains("\"Version\":1", File.ReadAllText(Persisted(run, "Version.txt")));
+        Assert.True(File.Exists(Persisted(run, "ResInfoJson.txt")));
+    }
+
+    [Fact]
+    public void HotUpdateShowsTheSizeDownloadsTheChangedBundleAndTheServerTables()
+    {
+        var run = new GameRun();
+        run.Run("click btnHotFix\nwait 1\nshow\nclick btnDownload\nwait 1\nshow", scene: null, ("HOTFIX_URL", Server));
+        Assert.Matches(@"panelHotFix/Text = \S+\d+KB", run.Output);
+        Assert.Contains(Menu, run.LastScreen);
+        string server = new Uri(Server).LocalPath;
+        Assert.Equal(File.ReadAllBytes(Path.Combine(server, "Android/0.assetbundle")), File.ReadAllBytes(Persisted(run, "0.assetbundle")));
+        Assert.Equal(File.ReadAllText(Path.Combine(server, "Version.txt")), File.ReadAllText(Persisted(run, "Version.txt")));
+        Assert.Equal(File.ReadAllText(Path.Combine(server, "ResInfoJson.txt")), File.ReadAllText(Persisted(run, "ResInfoJson.txt")));
+    }
+
+    [Fact]
+    public void AServerThatIsNotNewerGoesStraightToTheMenuAndACurrentVersionCopiesNothing()
+    {
+        var run = new GameRun();
+        string sameVersion = new Uri(Path.Combine(AppContext.BaseDirectory, "StreamingAssets/")).AbsoluteUri;
+        run.Run("click btnHotFix\nwait 1\nshow", scene: null, ("HOTFIX_URL", sameVersion));
+        Assert.DoesNotContain("panelHotFix/Text", run.Output);
+        Assert.Contains(Menu, run.LastScreen);
+
+        File.Delete(Persisted(run, "5.assetbundle"));
+        run.Run("click btnStart\nwait 1\nshow", scene: null);
+        Assert.Contains(Menu, run.LastScreen);
+        Assert.False(File.Exists(Persisted(run, "5.assetbundle")));
+    }
+}
