@@ -8,7 +8,7 @@ using Xunit;
 
 // The battle-side jobs (G5 play, G6 battlefield, G7 waves and freeze, G8 lose, G9 win, G10 coin level), each run
 // through the example program as a user does. The enemies' first wave comes at 3.2 s and, left alone, reaches the
-// car at about 12.8 s.
+// car between 12.8 s and 13.6 s (9.6 s to 10.4 s on the way).
 public class BattleJobsTests
 {
     const string Hint = "imgSongKai/txt", Guide = "PanelBeginnerGuidance(Clone)/txtTip", Failed = "Level failed", Passed = "Level passed";
@@ -61,29 +61,29 @@ public class BattleJobsTests
     public void G7_FreezeStopsTheFirstWaveForFiveSeconds()
     {
         var run = new GameRun();
-        run.Run("click btnPlay\nwait 4\nclick btnBingFeng\nwait 9\nshow\nwait 6\nshow");
+        run.Run("click btnPlay\nwait 4\nclick btnBingFeng\nwait 10\nshow\nwait 6\nshow");
         var s = Screens(run);
         Assert.Contains("[AdSdk] OpenAd\n", run.Output);
-        Assert.DoesNotContain(Failed, s[0]);   // at 13 s: frozen from 4 s to 9 s, the wave is 5 s late
+        Assert.DoesNotContain(Failed, s[0]);   // at 14 s: frozen from 4 s to 9 s, the wave is 5 s late
         Assert.Contains(Failed, s[1]);
     }
 
     [Fact]
     public void G8_LostLevel_ReviveClearsTheEnemiesAndPlayGoesOn_ReplayRestartsTheLevel()
     {
-        // Waves leave the barracks every 6 s from 3.2 s and take 9.6 s to reach the car.
+        // Waves leave the barracks every 6 s from 3.2 s.
         var run = new GameRun();
-        run.Run("click btnPlay\nwait 13.5\nshow\nclick btnRevive\nshow\nwait 7\nshow\nwait 6\nshow\nclick btnRePlay\nshow\nwait 11\nshow");
+        run.Run("click btnPlay\nwait 14.5\nshow\nclick btnRevive\nshow\nwait 7\nshow\nwait 8\nshow\nclick btnRePlay\nshow\nwait 11\nshow");
         var s = Screens(run);
         Assert.Contains(Failed, s[0]);
         Assert.Equal("0", At(s[0], "Panel_GameFail(Clone)/panel/imgCoin/txtCoin"));
         Assert.DoesNotContain(Failed, s[1]);
         Assert.Equal("0", At(s[1], "txtScore"));
-        Assert.DoesNotContain(Failed, s[2]);   // at 20.6 s: the wave sent at 9.2 s is gone
+        Assert.DoesNotContain(Failed, s[2]);   // at 21.7 s: the wave sent at 9.2 s is gone
         Assert.Contains(Failed, s[3]);         // the one sent at 15.2 s still comes
         Assert.DoesNotContain(Failed, s[4]);
         Assert.Equal("8", At(s[4], "barracks1/txtHp"));
-        Assert.DoesNotContain(Failed, s[5]);   // at 37.7 s: a fresh level's waves start again at 3.2 s
+        Assert.DoesNotContain(Failed, s[5]);   // at 40.7 s: a fresh level's waves start again at 3.2 s
     }
 
     [Fact]
@@ -144,23 +144,27 @@ public class BattleRulesTests : IDisposable
     static Transform Soldiers => GameObject.Find("OwnSolider").transform;
     static readonly Vector2 Touch = new Vector2(540, 1124);
     readonly (int, int, int) saved;
+    readonly GameState state;
 
     public BattleRulesTests()
     {
         MainSceneFixture.Ensure();
         saved = (Data.currentLV, Data.fireTimeLv, Data.qiangHuaLv);
+        state = Main.State;
     }
 
     public void Dispose()
     {
         Player.PointerUp();
         Player.Flush();
-        Player.RunSeconds(0.4f);   // the fallen soldiers go back to the pool before the level is left
+        Clear();
         (Data.currentLV, Data.fireTimeLv, Data.qiangHuaLv) = saved;
         UIManager.Instance.HidePanel<PanelBeginnerGuidance>();
         UIManager.Instance.HidePanel<Panel_GamePass>();
+        UIManager.Instance.HidePanel<Panel_GameFail>();
         UIManager.Instance.HidePanel<Panel_Game>();
         Main.ExitGame();
+        Main.State = state;
         UIManager.Instance.ShowPanel<Panel_Main>();
         Player.RunFrame();
     }
@@ -177,11 +181,12 @@ public class BattleRulesTests : IDisposable
 
     static List<GameObject> Alive() => Soldiers.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.gameObject).ToList();
 
-    /// <summary>Takes every soldier off the field (moved away first, so that none is still touching a gate when it is reused).</summary>
+    /// <summary>Takes every soldier off the field: moved away from what they touch, and the fallen ones given time to
+    /// go back to the pool (one fallen as the level is left is pooled twice, and then handed out twice).</summary>
     static void Clear()
     {
-        foreach (var s in Alive()) s.transform.position = new Vector3(500, 0, 0);
-        Step();
+        foreach (var s in Alive()) (s.GetComponent<Rigidbody>().isKinematic, s.transform.position) = (false, new Vector3(500, 0, 0));
+        Player.RunSeconds(0.35f);
         Main.SH.RemoveAtAll();
     }
 
@@ -191,12 +196,14 @@ public class BattleRulesTests : IDisposable
         do Player.RunFrame(); while (Time.fixedTime == t);
     }
 
-    /// <summary>Fires one soldier of `hp` at `pos` and runs one physics step.</summary>
-    static GameObject Soldier(Vector3 pos, int hp, Quaternion? rotation = null)
+    /// <summary>Fires one soldier of `hp` at `pos` (held there when `held`) and runs one physics step. A pooled
+    /// soldier keeps its old speed: it may cover 4 in that step.</summary>
+    static GameObject Soldier(Vector3 pos, int hp, Quaternion? rotation = null, bool held = false)
     {
         var before = Alive();
         Main.CreateSoldier(pos, rotation ?? Quaternion.identity, Soldiers, hp);
         var made = Alive().Except(before).Single();
+        if (held) (made.GetComponent<Rigidbody>().isKinematic, made.GetComponent<Rigidbody>().velocity) = (true, Vector3.zero);
         Step();
         return made;
     }
@@ -229,7 +236,7 @@ public class BattleRulesTests : IDisposable
         Assert.DoesNotContain(Alive(), s => Main.GetSoldierHP(s) > 1);
         Player.PointerDown(Touch - new Vector2(1000, 0));
         Player.Flush();
-        Player.RunFrames(30);
+        Player.RunFrames(27);   // 4 shots kept + 28: past 30 (28 alone would not be)
         Assert.True(Shown("panel/imgSongKai"));
         Player.PointerUp();
         Player.Flush();
@@ -245,7 +252,7 @@ public class BattleRulesTests : IDisposable
         {
             Clear();
             var gate = root.Find("gate" + n);
-            var soldier = Soldier(gate.position, 3);
+            var soldier = Soldier(gate.position + Vector3.back * 2, 3);
             Assert.Equal(Enumerable.Repeat(3, n), Alive().Select(s => Main.GetSoldierHP(s)));
             if (n > 3) continue;   // from 4 up the copies land at random within 10 and may meet other gates
             // The copies stand in the gate too, and the soldier comes through it again: no more copies.
@@ -262,18 +269,18 @@ public class BattleRulesTests : IDisposable
     {
         var root = Play(1);
         Transform wall = root.Find("nomalWall"), guns = Car.GetChild(0);
-        var soldier = Soldier(wall.position, 4);   // 10 >= 4: the soldier dies, the wall keeps 6
+        var soldier = Soldier(wall.position + Vector3.back * 2, 4);   // 10 >= 4: the soldier dies, the wall keeps 6
         Assert.True(Main.GetSoldierHP(soldier) <= 0);
         Assert.Equal("6", wall.Find("txtHp").GetComponent<UnityEngine.UI.Text>().text);
-        soldier = Soldier(wall.position, 9);       // 6 < 9: the soldier keeps 3, the wall falls
+        soldier = Soldier(wall.position + Vector3.back * 2, 9);      // 6 < 9: the soldier keeps 3, the wall falls
         Assert.Equal(3, Main.GetSoldierHP(soldier));
         Player.RunFrame();
-        Assert.Null(root.Find("nomalWall"));
+        Assert.True(root.Find("nomalWall") == null);
         Assert.True(guns.GetChild(0).gameObject.activeSelf);   // a plain wall leaves the gun as it is
 
-        Soldier(root.Find("doubleGunWall").position, 10);
+        Soldier(root.Find("doubleGunWall").position + Vector3.back * 2, 10);
         Assert.Equal(new[] { false, true, false }, guns.Cast<Transform>().Select(g => g.gameObject.activeSelf));
-        Soldier(root.Find("threeGunWall").position, 15);
+        Soldier(root.Find("threeGunWall").position + Vector3.back * 2, 15);
         Assert.Equal(new[] { false, false, true }, guns.Cast<Transform>().Select(g => g.gameObject.activeSelf));
     }
 
@@ -283,30 +290,82 @@ public class BattleRulesTests : IDisposable
         var root = Play(1);
         root.Find("barracksWall").GetComponent<BoxCollider>().enabled = false;   // no turning towards the barracks
         var cube = root.Find("platform/cube").GetComponent<MoveCubeCtrl>();
-        float z = cube.transform.position.z;
-        // Held in place; two walk sideways (counted), one forward at 29 (left out).
-        foreach (var (p, hp, yaw) in new[] { (-3.5f, 3, 90f), (0f, 2, 90f), (3.5f, 5, 0f) })
-        {
-            var body = Soldier(cube.transform.position + new Vector3(-3, 0, p), hp, Quaternion.Euler(0, yaw, 0)).GetComponent<Rigidbody>();
-            (body.isKinematic, body.velocity) = (true, Vector3.zero);
-        }
+        Vector3 at = cube.transform.position;
+        // Held in place: two walk sideways (counted by hp), one forward at 29 (left out).
+        foreach (var (hp, yaw) in new[] { (3, 90f), (2, 90f), (5, 0f) }) Soldier(at + new Vector3(-2, 0, 4), hp, Quaternion.Euler(0, yaw, 0), held: true);
         Player.RunSeconds(0.7f);
-        Assert.True("5" == cube.txtPeople.text, cube.txtPeople.text + " " + string.Join(" ", cube.soldierList.Select(g => g.transform.position + "/" + g.GetComponent<Rigidbody>().velocity + "/" + Main.GetSoldierHP(g))) + " alive " + string.Join(" ", Alive().Select(g => g.transform.position + "/" + g.GetComponent<Rigidbody>().velocity + "/" + Main.GetSoldierHP(g))));
+        Assert.Equal("5", cube.txtPeople.text);
         Assert.Equal((true, false), (cube.transform.GetChild(0).gameObject.activeSelf, cube.transform.GetChild(1).gameObject.activeSelf));
-        Assert.True(cube.transform.position.z > z);
+        Assert.True(cube.transform.position.z > at.z);
 
         // Twenty frozen enemies (1 each) outweigh them: back at the top speed of 10.
-        for (int i = 0; i < 20; i++) Main.CreateEnemy(cube.transform.position + new Vector3(3, 0, i % 5 - 2), Quaternion.Euler(0, 180, 0), GameObject.Find("EnemyParent").transform, 1);
+        at = cube.transform.position;
+        for (int i = 0; i < 20; i++) Main.CreateEnemy(at + new Vector3(4, 0, -2), Quaternion.Euler(0, 180, 0), GameObject.Find("EnemyParent").transform, 1);
         Main.BingFeng();
         Player.RunSeconds(0.4f);
         Assert.Equal("-15", cube.txtPeople.text);
         Assert.Equal((false, true), (cube.transform.GetChild(0).gameObject.activeSelf, cube.transform.GetChild(1).gameObject.activeSelf));
-        z = cube.transform.position.z;
-        Player.RunSeconds(0.5f);
-        Assert.Equal(z - 5, cube.transform.position.z, 0);
-        Player.RunSeconds(3.5f);   // past Min_Z 110 it sinks for a second and is gone
+        float z = cube.transform.position.z;
+        Player.RunSeconds(0.25f);
+        Assert.Equal(z - 2.5f, cube.transform.position.z, 0.2f);
+
+        cube.transform.position = new Vector3(at.x, at.y, cube.Min_Z - 0.5f);   // past a limit it stops, sinks for 1 s and is gone
+        Player.RunFrame();
+        Assert.Equal("", cube.txtPeople.text);
+        Player.RunSeconds(1.1f);
         Assert.True(root.Find("platform") == null);
-        foreach (var s in Alive()) s.GetComponent<Rigidbody>().isKinematic = false;
+    }
+
+    [Fact]
+    public void Battlefield_WavesFrom3sHeldByTheFreeze_PropsSwingAndMove_DeathAreaClashAndBarracksRubbleThenTheWin()
+    {
+        var root = Play(1);
+        Transform move = root.Find("propMove"), swing = root.Find("propSwing");
+        float maxX = 0, minYaw = 0, maxYaw = 0;
+        void Run(float seconds)
+        {
+            for (int i = 0; i < seconds * 60; i++)
+            {
+                Player.RunFrame();
+                float yaw = (swing.eulerAngles.y + 180) % 360 - 180;
+                (maxX, minYaw, maxYaw) = (Mathf.Max(maxX, move.position.x), Mathf.Min(minYaw, yaw), Mathf.Max(maxYaw, yaw));
+            }
+        }
+        var enemies = Main.EH.m_enemyDic;
+        Run(2.9f);
+        Assert.Empty(enemies);
+        Run(0.5f);
+        Assert.NotEmpty(enemies);
+        Main.BingFeng();
+        Run(0.1f);
+        var held = enemies.Keys.Select(e => e.transform.position).ToList();
+        Run(4.7f);
+        Assert.Equal(held, enemies.Keys.Select(e => e.transform.position));
+        Run(0.4f);
+        Assert.All(enemies.Keys.Zip(held), p => Assert.True(p.First.transform.position.z < p.Second.z));
+        // The moving gate turns at right_X 20 (4 s out at 5 a second); the swinging bar turns at +-60 degrees.
+        Assert.InRange(maxX, 19.9f, 20.2f);
+        Assert.True(move.position.x < 10);
+        Assert.InRange(minYaw, -61.5f, -58.5f);
+        Assert.InRange(maxYaw, 58.5f, 61.5f);
+
+        Assert.True(Main.GetSoldierHP(Soldier(root.Find("deathArea").position, 2)) <= 0);
+        int score = Main.GetSocre();
+        Main.CreateEnemy(new Vector3(45, 0, 20), Quaternion.Euler(0, 180, 0), GameObject.Find("EnemyParent").transform, 1);
+        var soldier = Soldier(new Vector3(45, 0, 18), 3);   // running into it: a clash costs each side 1 hp
+        Assert.Equal(2, Main.GetSoldierHP(soldier));
+        Player.RunSeconds(0.35f);
+        Assert.Equal(score + 1, Main.GetSocre());
+
+        Transform barracks1 = root.Find("barracksWall/barracks1"), barracks2 = root.Find("barracksWall/barracks2");
+        Soldier(barracks1.position, 6);   // 8 - 6 = 2, under 30%: the rubble shows
+        Assert.Equal(("2", true), (barracks1.Find("txtHp").GetComponent<UnityEngine.UI.Text>().text, barracks1.GetChild(1).gameObject.activeSelf));
+        Soldier(barracks1.position, 2);
+        Assert.False(barracks1.gameObject.activeSelf);
+        Assert.Equal(GameState.Runtime, Main.State);
+        Soldier(barracks2.position, 8);
+        Assert.Equal(GameState.Stop, Main.State);
+        Assert.NotNull(UIManager.Instance.GetPanel<Panel_GamePass>());
     }
 
     [Fact]

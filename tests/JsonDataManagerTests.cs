@@ -11,7 +11,6 @@ public class JsonDataManagerTests
     [Fact]
     public void SavedDataIsWrittenToThePersistentFileAndReadBack()
     {
-        GameDataTests.UseTempDataFolder();
         JsonDataManager manager = JsonDataManager.Instance;
         string file = Path.Combine(Application.persistentDataPath, "MNXD_Game_Data.json");
         Assert.True(File.Exists(file));

@@ -11,7 +11,6 @@ public class MoneyTests
 {
     public MoneyTests()
     {
-        GameDataTests.UseTempDataFolder();
         DataManager.Instance.Init();
     }
 
@@ -94,18 +93,10 @@ public class MoneyTests
 [Collection("Game")]
 public class GameDataTests
 {
-    /// <summary>The engine reads PERSISTENT_DATA_PATH when first used: a fresh folder unless one is set.</summary>
-    public static void UseTempDataFolder()
-    {
-        if (Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH") == null)
-            Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Directory.CreateTempSubdirectory("game-tests").FullName);
-    }
-
     private readonly string file;
 
     public GameDataTests()
     {
-        UseTempDataFolder();
         file = Path.Combine(Application.persistentDataPath, "GameData.json");
         File.Delete(file);
     }

@@ -26,7 +26,6 @@ public class RankingsTests : IDisposable
 
     public RankingsTests()
     {
-        GameDataTests.UseTempDataFolder();
         rank = RankingsSingleton.Instance;
         host = new GameObject("Net", typeof(NetMono));
         rank.SetMono(host.GetComponent<NetMono>());

@@ -1,5 +1,5 @@
 // Stand-in for Unity's physics: Rigidbody motion (velocity, drag, forces), BoxCollider as a world axis-aligned
-// box, and the trigger and collision messages of touching colliders. There is no collision response.
+// box, and the trigger and collision messages of touching colliders. There is no gravity and no collision response.
 using System;
 using System.Collections.Generic;
 
