@@ -5,6 +5,7 @@ using LitJson;
 using RENTAREL;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
 // The battle-side jobs (G5 play, G6 battlefield, G7 waves and freeze, G8 lose, G9 win, G10 coin level), each run
 // through the example program as a user does. The enemies' first wave comes at 3.2 s and, left alone, reaches the
@@ -13,16 +14,6 @@ public class BattleJobsTests
 {
     const string Hint = "imgSongKai/txt", Guide = "PanelBeginnerGuidance(Clone)/txtTip", Failed = "Level failed", Passed = "Level passed";
 
-    static string[] Screens(GameRun run) =>
-        run.Output.Split("--- screen ---").Skip(1).Select(s => s.Split("--- end ---")[0]).ToArray();
-
-    /// <summary>The text shown at the path ending in `path`, or null when nothing active shows it.</summary>
-    static string At(string screen, string path) =>
-        screen.Split('\n').Select(l => l.TrimEnd('\r').Split(" = ", 2))
-            .Where(p => p.Length == 2 && ("/" + p[0]).EndsWith("/" + path)).Select(p => p[1]).FirstOrDefault();
-
-    static GameData Saved(GameRun run) => JsonMapper.ToObject<GameData>(run.GameData);
-
     [Fact]
     public void G5_PlayOpensLevelHudAndGuide_TouchClosesIt_HeldFireChargesAtTheUpgradedIntervalUntilRelease()
     {
@@ -30,7 +21,7 @@ public class BattleJobsTests
         // rate 0). At x = 33 the soldiers miss every gate, so level 4's barracks stand that long.
         var run = new GameRun().WithGameData("{\"currentLV\":4,\"fireTimeLv\":10}");
         run.Run("click btnPlay\nshow\npress\nmove 400\nshow\nwait 8.3\nshow\nwait 1.3\nshow\nrelease\nshow");
-        var s = Screens(run);
+        var s = run.Screens;
         Assert.Equal("14", At(s[0], "Lv_4(Clone)/barracksWall/barracks1/txtHp"));
         Assert.Equal("0", At(s[0], "Panel_Game(Clone)/panel/imgScore/txtScore"));
         Assert.NotNull(At(s[0], Guide));
@@ -48,7 +39,7 @@ public class BattleJobsTests
     {
         var run = new GameRun();
         run.Run("click btnPlay\npress\nmove 311\n" + string.Concat(Enumerable.Repeat("wait 0.5\nshow\n", 28)));
-        var s = Screens(run);
+        var s = run.Screens;
         var playing = s.TakeWhile(x => !x.Contains(Passed)).ToArray();
         Assert.Contains(playing, x => int.TryParse(At(x, "platform/cube/txtPeople"), out int n) && n > 0);
         Assert.Contains(playing, x => int.Parse(At(x, "barracks1/txtHp") ?? "0") is > 0 and < 8);
@@ -62,7 +53,7 @@ public class BattleJobsTests
     {
         var run = new GameRun();
         run.Run("click btnPlay\nwait 4\nclick btnBingFeng\nwait 10\nshow\nwait 6\nshow");
-        var s = Screens(run);
+        var s = run.Screens;
         Assert.Contains("[AdSdk] OpenAd\n", run.Output);
         Assert.DoesNotContain(Failed, s[0]);   // at 14 s: frozen from 4 s to 9 s, the wave is 5 s late
         Assert.Contains(Failed, s[1]);
@@ -74,7 +65,7 @@ public class BattleJobsTests
         // Waves leave the barracks every 6 s from 3.2 s.
         var run = new GameRun();
         run.Run("click btnPlay\nwait 14.5\nshow\nclick btnRevive\nshow\nwait 7\nshow\nwait 8\nshow\nclick btnRePlay\nshow\nwait 11\nshow");
-        var s = Screens(run);
+        var s = run.Screens;
         Assert.Contains(Failed, s[0]);
         Assert.Equal("0", At(s[0], "Panel_GameFail(Clone)/panel/imgCoin/txtCoin"));
         Assert.DoesNotContain(Failed, s[1]);
@@ -91,12 +82,12 @@ public class BattleJobsTests
     {
         var run = new GameRun();
         run.Run("click btnPlay\npress\nwait 12\nrelease\nshow\n" + string.Concat(Enumerable.Repeat("wait 0.1\nshow\n", 32)) + "click btnADLing\nshow");
-        var s = Screens(run);
+        var s = run.Screens;
         int score = int.Parse(At(s[0], "Panel_GamePass(Clone)/panel/txtCoin"));
         Assert.True(score > 0);
         var offers = s.Take(33).Select(x => int.Parse(At(x, "btnADLing/txtADCoin"))).Distinct().OrderBy(x => x);
         Assert.Equal(new[] { 2, 3, 4, 5 }.Select(m => m * score), offers);
-        var data = Saved(run);
+        var data = run.Saved;
         Assert.Equal(2, data.currentLV);
         Assert.Contains(data.coin - 600, new[] { 2, 3, 4, 5 }.Select(m => m * score));   // +600 on reaching level 2
         Assert.Equal("第2关", At(s.Last(), "imgBg/txtLv"));
@@ -104,12 +95,12 @@ public class BattleJobsTests
         // With every upgrade at 10 the claim goes straight on to the next level.
         run = new GameRun().WithGameData("{\"currentLV\":1,\"fireTimeLv\":10,\"qiangHuaLv\":10,\"passCoinLv\":10}");
         run.Run("click btnPlay\npress\nwait 12\nrelease\nshow\nclick btnLing\nshow");
-        s = Screens(run);
+        s = run.Screens;
         Assert.Contains(Passed, s[0]);
         Assert.Equal("10", At(s[1], "Lv_2(Clone)/barracksWall/barracks1/txtHp"));
         Assert.Equal("0", At(s[1], "txtScore"));
         Assert.Null(At(s[1], "imgBg/txtLv"));
-        Assert.Equal(2, Saved(run).currentLV);
+        Assert.Equal(2, run.Saved.currentLV);
     }
 
     [Fact]
@@ -117,7 +108,7 @@ public class BattleJobsTests
     {
         var run = new GameRun().WithGameData("{\"currentLV\":5,\"fireTimeLv\":10,\"coin\":100}");
         run.Run("click btnPlay\npress\nwait 14\nrelease\nclick btnLing\nshow\nclick btnPlay\nshow\npress\nwait 9.5\nshow\nwait 11\nrelease\nshow\nclick btnLing\nshow");
-        var s = Screens(run);
+        var s = run.Screens;
         Assert.Equal("第6关", At(s[0], "imgBg/txtLv"));
         int afterLevel5 = int.Parse(At(s[0], "imgCoin/txtCoin"));
         Assert.True(afterLevel5 > 100);
@@ -128,7 +119,7 @@ public class BattleJobsTests
         int score = int.Parse(At(s[3], "Panel_GamePass(Clone)/panel/txtCoin"));
         Assert.True(score > 0);
         Assert.Equal("第6关", At(s[4], "imgBg/txtLv"));
-        var data = Saved(run);
+        var data = run.Saved;
         Assert.Equal((6, afterLevel5 + score), (data.currentLV, data.coin));
     }
 }

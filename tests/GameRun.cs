@@ -1,6 +1,9 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using LitJson;
+using RENTAREL;
 
 /// <summary>Runs the example program as a user does: typed commands on its standard input, a fresh
 /// PERSISTENT_DATA_PATH, and the printed log and screens read back.</summary>
@@ -46,6 +49,16 @@ public sealed class GameRun
         }
         return Output;
     }
+
+    /// <summary>Every screen printed by `show`, in order.</summary>
+    public string[] Screens => Output.Split("--- screen ---").Skip(1).Select(s => s.Split("--- end ---")[0]).ToArray();
+
+    /// <summary>The text shown at the path ending in `path`, or null when nothing active shows it.</summary>
+    public static string At(string screen, string path) =>
+        screen.Split('\n').Select(l => l.TrimEnd('\r').Split(" = ", 2))
+            .Where(p => p.Length == 2 && ("/" + p[0]).EndsWith("/" + path)).Select(p => p[1]).FirstOrDefault();
+
+    public GameData Saved => JsonMapper.ToObject<GameData>(GameData);
 
     /// <summary>The last screen printed by `show`.</summary>
     public string LastScreen

@@ -3,23 +3,13 @@ using System.Linq;
 using LitJson;
 using RENTAREL;
 using Xunit;
+using static GameRun;
 
 // The menu-side jobs (G2 menu, G3 upgrades, G4 agreement, privacy and feedback, G11 HUD back and Q), each run
 // through the example program as a user does, then the rules they rest on.
 public class MenuJobsTests
 {
     const string Upgrades = "Panel_Main(Clone)/panel/imgBg/btns/";
-
-    /// <summary>Every screen printed by `show`, in order.</summary>
-    static string[] Screens(GameRun run) =>
-        run.Output.Split("--- screen ---").Skip(1).Select(s => s.Split("--- end ---")[0]).ToArray();
-
-    /// <summary>The text shown at the path ending in `path`, or null when nothing active shows it.</summary>
-    static string At(string screen, string path) =>
-        screen.Split('\n').Select(l => l.TrimEnd('\r').Split(" = ", 2))
-            .Where(p => p.Length == 2 && p[0].EndsWith("/" + path)).Select(p => p[1]).FirstOrDefault();
-
-    static GameData Saved(GameRun run) => JsonMapper.ToObject<GameData>(run.GameData);
 
     static int Count(string text, string part) => text.Split(part).Length - 1;
 
@@ -38,12 +28,12 @@ public class MenuJobsTests
         // The switches are hidden until the settings button shows them, and hidden again by it.
         Assert.Contains("! no active button btnYinYue", run.Output);
         Assert.Contains("! no active button btnShake", run.Output);
-        var data = Saved(run);
+        var data = run.Saved;
         Assert.Equal((0.0, 0.0, false, 2000), (data.yinYueValue, data.yinXiaoValue, data.isShake, data.coin));
 
         // The next start reads the switches back: music turns on again, the others stay off.
         run.Run("click btnSet\nclick btnYinYue");
-        data = Saved(run);
+        data = run.Saved;
         Assert.Equal((1.0, 0.0, false), (data.yinYueValue, data.yinXiaoValue, data.isShake));
     }
 
@@ -52,7 +42,7 @@ public class MenuJobsTests
     {
         var run = new GameRun().WithGameData("{\"coin\":600,\"fireTimeLv\":0,\"qiangHuaLv\":9}");
         run.Run("show\nclick btnFireTime\nclick btnFireTime\nclick btnQiangHua\nclick btnQiangHua\nshow");
-        Assert.Equal("550", At(Screens(run)[0], "btnFireTime/coinBuy/txtNeedCoin"));
+        Assert.Equal("550", At(run.Screens[0], "btnFireTime/coinBuy/txtNeedCoin"));
         string screen = run.LastScreen;
         Assert.Equal("50", At(screen, "imgCoin/txtCoin"));      // 600 - 550; the ads cost nothing
         Assert.Equal("LV.2", At(screen, "btnFireTime/txtLv"));
@@ -62,7 +52,7 @@ public class MenuJobsTests
         Assert.Equal("MAX", At(screen, "btnQiangHua/imgMax/txtMax"));
         Assert.Null(At(screen, "btnQiangHua/adBuy/txtAd"));
         Assert.Contains("! button btnQiangHua does not respond", run.Output);
-        var data = Saved(run);
+        var data = run.Saved;
         Assert.Equal((50, 2, 10), (data.coin, data.fireTimeLv, data.qiangHuaLv));
     }
 
@@ -74,7 +64,7 @@ public class MenuJobsTests
                 "type description Level 3 lags\nshow\nclick btnSubmit\nshow\nclick btnFeedBack\nshow");
         Assert.Contains("[AdSdk] ShowUserAgreement", run.Output);
         Assert.Contains("[AdSdk] ShowPrivacyPolicy", run.Output);
-        var screens = Screens(run);
+        var screens = run.Screens;
         Assert.Equal("Too slow", At(screens[0], "PanelFeedback/window/title"));
         Assert.Equal("Level 3 lags", At(screens[0], "PanelFeedback/window/description"));
         Assert.Contains("[Toast] 提交成功", run.Output);
@@ -89,7 +79,7 @@ public class MenuJobsTests
         var run = new GameRun().WithGameData("{\"currentLV\":5}");   // level 5: no guide in the way
         run.Run("click btnPlay\nshow\npress\nwait 8\nrelease\nshow\nkey Q\nwait 0.1\nshow\n" +
                 "click btnBack\nwait 0.1\nshow\npress\nwait 1\nrelease\nshow");
-        var s = Screens(run);
+        var s = run.Screens;
         string hp = "barracksWall/barracks1/txtHp", score = "imgScore/txtScore";
         Assert.NotEqual(At(s[0], hp), At(s[1], hp));             // soldiers hurt the barracks
         Assert.NotEqual("0", At(s[1], score));
@@ -107,12 +97,12 @@ public class MenuJobsTests
     {
         var run = new GameRun().WithGameData("{\"coin\":5500,\"fireTimeLv\":3,\"qiangHuaLv\":2,\"passCoinLv\":9}");
         run.Run("show\nclick btnPassCoin\nshow");
-        var s = Screens(run);
+        var s = run.Screens;
         Assert.Equal(new[] { "1300", "950", "5500" },
             new[] { "btnFireTime", "btnQiangHua", "btnPassCoin" }.Select(b => At(s[0], b + "/coinBuy/txtNeedCoin")));
         Assert.Equal(("0", "LV.10", "MAX"), (At(s[1], "txtCoin"), At(s[1], "btnPassCoin/txtLv"), At(s[1], "btnPassCoin/imgMax/txtMax")));
         Assert.DoesNotContain("[AdSdk] OpenAd\n", run.Output);
-        Assert.Equal((0, 10), (Saved(run).coin, Saved(run).passCoinLv));
+        Assert.Equal((0, 10), (run.Saved.coin, run.Saved.passCoinLv));
     }
 
     [Fact]
@@ -120,7 +110,7 @@ public class MenuJobsTests
     {
         var run = new GameRun().WithGameData("{\"coin\":600,\"currentLV\":2}");
         run.Run("show\nclick PanelMainBeginnerGuidance(Clone)/panel/imgBg/btns/btnFireTime\nshow");
-        var s = Screens(run);
+        var s = run.Screens;
         Assert.Equal("550", At(s[0], "PanelMainBeginnerGuidance(Clone)/panel/imgBg/btns/btnFireTime/coinBuy/txtNeedCoin"));
         Assert.DoesNotContain("PanelMainBeginnerGuidance", s[1]);
         Assert.Equal(("50", "LV.1"), (At(s[1], "txtCoin"), At(s[1], Upgrades + "btnFireTime/txtLv")));
