@@ -115,12 +115,13 @@ public class SceneComponentsTests : IDisposable
 
     public class Solo : MonoSingleton<Solo>
     {
-        protected override void Init() { }
-        protected override void UnInit() { }
+        public static int inits, unInits;
+        protected override void Init() { inits++; }
+        protected override void UnInit() { unInits++; }
     }
 
     [Fact]
-    public void MonoSingleton_IsMadeOnItsOwnObjectWhenAskedForAndALaterCopyRemovesItself()
+    public void MonoSingleton_IsMadeOnItsOwnObjectAndInitialisedOnceAndALaterCopyRemovesOnlyItself()
     {
         Solo solo = Solo.Instance;
         made.Add(solo.gameObject);
@@ -131,6 +132,9 @@ public class SceneComponentsTests : IDisposable
         Player.RunFrame();
         Assert.True(copy.GetComponent<Solo>() == null);
         Assert.True(solo != null);
+        Assert.Same(solo, Solo.Instance);
+        Assert.Equal(1, Solo.inits);
+        Assert.Equal(0, Solo.unInits);
     }
 
     public class Plain : Singleton<Plain>

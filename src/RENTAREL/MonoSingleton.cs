@@ -17,7 +17,6 @@ namespace RENTAREL{
                     lock (_sysLock) {
                         _instance = new GameObject(_name, new System.Type[] { typeof(T) }).GetComponent<T>();
                         _instance.name = string.Format("[{0}]", typeof(T));
-                        _instance.Init();
                     }
                 }
                 return _instance;
@@ -42,7 +41,7 @@ namespace RENTAREL{
         /// Clearing the reference means the next access builds a fresh instance.
         /// </summary>
         private void OnDestroy() {
-            if (_instance != null) {
+            if (_instance == this) {
                 UnInit();
                 _instance = null;
             }
