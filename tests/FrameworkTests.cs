@@ -120,7 +120,7 @@ public class FrameworkTests : IDisposable
     }
 
     [Fact]
-    public void F3_BundlesInThePersistentFolderLoadAsPanelsObjectsAndAssets()
+    public void F3_BundlesInThePersistentFolderLoadAsPanelsObjectsPicturesAndMaterials()
     {
         Bundle("FwPanel", "FwPanel RectTransform\n  txt RectTransform Text(text=hi)\n");
         GameObject panel = Tools.ABLoadPanel("UI/FwPanel");
@@ -153,6 +153,11 @@ public class FrameworkTests : IDisposable
         Tools.ABLoadAnyAsync<Texture>("FwPicture", t => texture = t);
         Player.RunFrames(2);
         Assert.Equal((3, 2), (texture.width, texture.height));
+
+        Bundle("FwPaint", "");
+        Material material = Tools.ABH.ABLoadMaterial("Mat/FwPaint");
+        Assert.Equal("FwPaint(Clone)", material.name);
+        Assert.NotSame(material, Tools.ABH.ABLoadMaterial("FwPaint"));
     }
 
     [Fact]
