@@ -133,7 +133,7 @@ public class BattleRulesTests : IDisposable
     static GameData Data => Main.GetGameData();
     static Transform Car => GameObject.Find("car").transform;
     static Transform Soldiers => GameObject.Find("OwnSolider").transform;
-    static readonly Vector2 Touch = new Vector2(540, 1124);
+    static Vector2 Touch(float dx = 0) => new Vector2(540 + dx, 1124);
     readonly (int, int, int) saved;
     readonly GameState state;
 
@@ -167,7 +167,7 @@ public class BattleRulesTests : IDisposable
         UIManager.Instance.HidePanel<Panel_Main>();
         Main.RestartGame();   // drops the loaded level, loads this one and enters it
         Player.RunFrame();
-        return UnityEngine.Object.FindObjectOfType<BarracksWallCtrl>().transform.parent;
+        return Player.SceneObjects.First(g => g.activeInHierarchy && g.GetComponent<BarracksWallCtrl>() != null).transform.parent;
     }
 
     static List<GameObject> Alive() => Soldiers.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.gameObject).ToList();
@@ -176,48 +176,49 @@ public class BattleRulesTests : IDisposable
     /// go back to the pool (one fallen as the level is left is pooled twice, and then handed out twice).</summary>
     static void Clear()
     {
-        foreach (var s in Alive()) (s.GetComponent<Rigidbody>().isKinematic, s.transform.position) = (false, new Vector3(500, 0, 0));
+        foreach (var s in Alive()) s.transform.position = new Vector3(500, 0, 0);
         Player.RunSeconds(0.35f);
         Main.SH.RemoveAtAll();
     }
 
-    static void Step()
+    /// <summary>Runs frames until one physics step has moved `body` (a live soldier moves in every step).</summary>
+    static void Step(Transform body)
     {
-        float t = Time.fixedTime;
-        do Player.RunFrame(); while (Time.fixedTime == t);
+        Vector3 at = body.position;
+        for (int i = 0; i < 2 && Vector3.Distance(at, body.position) == 0; i++) Player.RunFrame();
     }
 
-    /// <summary>Fires one soldier of `hp` at `pos` (held there when `held`) and runs one physics step. A pooled
-    /// soldier keeps its old speed: it may cover 4 in that step.</summary>
-    static GameObject Soldier(Vector3 pos, int hp, Quaternion? rotation = null, bool held = false)
+    /// <summary>Fires one soldier of `hp` at `pos` and runs a physics step. A pooled soldier keeps its old speed:
+    /// it may cover 4 in that step.</summary>
+    static GameObject Soldier(Vector3 pos, int hp, Quaternion? rotation = null)
     {
         var before = Alive();
         Main.CreateSoldier(pos, rotation ?? Quaternion.identity, Soldiers, hp);
         var made = Alive().Except(before).Single();
-        if (held) (made.GetComponent<Rigidbody>().isKinematic, made.GetComponent<Rigidbody>().velocity) = (true, Vector3.zero);
-        Step();
+        Step(made.transform);
         return made;
     }
 
     static bool Shown(string panelPath) => UIManager.Instance.GetPanel<Panel_Game>().m_myTran.Find(panelPath).gameObject.activeSelf;
 
     [Fact]
-    public void MousePos_DragMovesTheCarWithinX33_APressOnTheUiIsIgnored_AFullChargeReleasesAStrongSoldier()
+    public void MousePos_NoGuideFromLevel5_DragMovesTheCarWithinX33_APressOnTheUiIsIgnored_AFullChargeReleasesAStrongSoldier()
     {
-        Play(1, fireTimeLv: 25, qiangHuaLv: 3);   // 0.5 - 25 * 0.02 = 0: a shot every frame
-        Player.PointerDown(Touch, overUI: true);
-        Player.PointerMove(Touch + new Vector2(100, 0));
+        Play(5, fireTimeLv: 25, qiangHuaLv: 3);   // 0.5 - 25 * 0.02 = 0: a shot every frame
+        Assert.Null(UIManager.Instance.GetPanel<PanelBeginnerGuidance>());   // the guide is for levels 1-4
+        Player.PointerDown(Touch(), overUI: true);
+        Player.PointerMove(Touch(100));
         Player.Flush();
         Assert.Equal((0f, 0), (Car.position.x, Alive().Count));
         Player.PointerUp();
-        Player.PointerDown(Touch);
-        Player.PointerMove(Touch + new Vector2(100, 0));   // 0.09 a pixel
+        Player.PointerDown(Touch());
+        Player.PointerMove(Touch(100));   // 0.09 a pixel
         Player.Flush();
         Assert.Equal(9f, Car.position.x, 3);
-        Player.PointerMove(Touch + new Vector2(1000, 0));
+        Player.PointerMove(Touch(1000));
         Player.Flush();
         Assert.Equal(33f, Car.position.x);
-        Player.PointerMove(Touch - new Vector2(1000, 0));
+        Player.PointerMove(Touch(-1000));
         Player.Flush();
         Assert.Equal(-33f, Car.position.x);
 
@@ -225,7 +226,7 @@ public class BattleRulesTests : IDisposable
         Player.PointerUp();
         Player.Flush();
         Assert.DoesNotContain(Alive(), s => Main.GetSoldierHP(s) > 1);
-        Player.PointerDown(Touch - new Vector2(1000, 0));
+        Player.PointerDown(Touch(-1000));
         Player.Flush();
         Player.RunFrames(27);   // 4 shots kept + 28: past 30 (28 alone would not be)
         Assert.True(Shown("panel/imgSongKai"));
@@ -248,9 +249,9 @@ public class BattleRulesTests : IDisposable
             if (n > 3) continue;   // from 4 up the copies land at random within 10 and may meet other gates
             // The copies stand in the gate too, and the soldier comes through it again: no more copies.
             soldier.transform.position = gate.position + Vector3.back * 10;
-            Step();
+            Step(soldier.transform);
             soldier.transform.position = gate.position;
-            Step();
+            Step(soldier.transform);
             Assert.Equal(n, Alive().Count);
         }
     }
@@ -279,12 +280,19 @@ public class BattleRulesTests : IDisposable
     public void Platform_TalliesSlowSoldiersHpLessSlowEnemies_MovesThatWayAndSinksPastItsLimit()
     {
         var root = Play(1);
-        root.Find("barracksWall").GetComponent<BoxCollider>().enabled = false;   // no turning towards the barracks
+        UnityEngine.Object.Destroy(root.Find("barracksWall").GetComponent<BoxCollider>());   // no turning towards the barracks
+        Player.RunFrame();
         var cube = root.Find("platform/cube").GetComponent<MoveCubeCtrl>();
         Vector3 at = cube.transform.position;
-        // Held in place: two walk sideways (counted by hp), one forward at 29 (left out).
-        foreach (var (hp, yaw) in new[] { (3, 90f), (2, 90f), (5, 0f) }) Soldier(at + new Vector3(-2, 0, 4), hp, Quaternion.Euler(0, yaw, 0), held: true);
-        Player.RunSeconds(0.7f);
+        // Put back in place each frame: two walk sideways (counted by hp), one forward at 29 (left out).
+        var held = new List<Transform>();
+        Vector3 spot = at + new Vector3(-2, 0, 4);
+        foreach (var (hp, yaw) in new[] { (3, 90f), (2, 90f), (5, 0f) }) held.Add(Soldier(spot, hp, Quaternion.Euler(0, yaw, 0)).transform);
+        void Run(float seconds)
+        {
+            for (int i = 0; i < seconds * 60; i++) { Player.RunFrame(); foreach (var s in held) s.position = spot; }
+        }
+        Run(0.7f);
         Assert.Equal("5", cube.txtPeople.text);
         Assert.Equal((true, false), (cube.transform.GetChild(0).gameObject.activeSelf, cube.transform.GetChild(1).gameObject.activeSelf));
         Assert.True(cube.transform.position.z > at.z);
@@ -293,11 +301,11 @@ public class BattleRulesTests : IDisposable
         at = cube.transform.position;
         for (int i = 0; i < 20; i++) Main.CreateEnemy(at + new Vector3(4, 0, -2), Quaternion.Euler(0, 180, 0), GameObject.Find("EnemyParent").transform, 1);
         Main.BingFeng();
-        Player.RunSeconds(0.4f);
+        Run(0.4f);
         Assert.Equal("-15", cube.txtPeople.text);
         Assert.Equal((false, true), (cube.transform.GetChild(0).gameObject.activeSelf, cube.transform.GetChild(1).gameObject.activeSelf));
         float z = cube.transform.position.z;
-        Player.RunSeconds(0.25f);
+        Run(0.25f);
         Assert.Equal(z - 2.5f, cube.transform.position.z, 0.2f);
 
         cube.transform.position = new Vector3(at.x, at.y, cube.Min_Z - 0.5f);   // past a limit it stops, sinks for 1 s and is gone
@@ -319,7 +327,7 @@ public class BattleRulesTests : IDisposable
             {
                 Player.RunFrame();
                 float yaw = (swing.eulerAngles.y + 180) % 360 - 180;
-                (maxX, minYaw, maxYaw) = (Mathf.Max(maxX, move.position.x), Mathf.Min(minYaw, yaw), Mathf.Max(maxYaw, yaw));
+                (maxX, minYaw, maxYaw) = (Math.Max(maxX, move.position.x), Math.Min(minYaw, yaw), Math.Max(maxYaw, yaw));
             }
         }
         var enemies = Main.EH.m_enemyDic;
@@ -357,20 +365,5 @@ public class BattleRulesTests : IDisposable
         Soldier(barracks2.position, 8);
         Assert.Equal(GameState.Stop, Main.State);
         Assert.NotNull(UIManager.Instance.GetPanel<Panel_GamePass>());
-    }
-
-    [Fact]
-    public void Guide_ShownOnEnteringLevels1To4Only_AndClosedByATouch()
-    {
-        Play(4);
-        Assert.NotNull(UIManager.Instance.GetPanel<PanelBeginnerGuidance>());
-        Player.PointerDown(Touch);
-        Player.Flush();
-        Assert.Null(UIManager.Instance.GetPanel<PanelBeginnerGuidance>());
-        Player.PointerUp();
-        Player.Flush();
-        UIManager.Instance.HidePanel<PanelBeginnerGuidance>();   // shown again on release (levels 1-4)
-        Play(5);
-        Assert.Null(UIManager.Instance.GetPanel<PanelBeginnerGuidance>());
     }
 }

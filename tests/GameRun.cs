@@ -9,6 +9,9 @@ using RENTAREL;
 /// PERSISTENT_DATA_PATH, and the printed log and screens read back.</summary>
 public sealed class GameRun
 {
+    public static void Near(UnityEngine.Vector3 expected, UnityEngine.Vector3 actual) =>
+        Xunit.Assert.True(UnityEngine.Vector3.Distance(expected, actual) < 1e-3f, $"({expected.x}, {expected.y}, {expected.z}) != ({actual.x}, {actual.y}, {actual.z})");
+
     public string Persistent { get; }
     public string Output { get; private set; }
 

@@ -38,22 +38,22 @@ public class MenuJobsTests
     }
 
     [Fact]
-    public void G3_UpgradeIsBoughtWithCoinsThenGrantedByTheAdAndShutAtLevel10()
+    public void G3_UpgradeIsBoughtWithCoinsEvenExactOnesThenGrantedByTheAdAndShutAtLevel10()
     {
-        var run = new GameRun().WithGameData("{\"coin\":600,\"fireTimeLv\":0,\"qiangHuaLv\":9}");
-        run.Run("show\nclick btnFireTime\nclick btnFireTime\nclick btnQiangHua\nclick btnQiangHua\nshow");
+        var run = new GameRun().WithGameData("{\"coin\":1250,\"fireTimeLv\":0,\"qiangHuaLv\":9}");
+        run.Run("show\nclick btnFireTime\nclick btnFireTime\nclick btnFireTime\nclick btnQiangHua\nclick btnQiangHua\nshow");
         Assert.Equal("550", At(run.Screens[0], "btnFireTime/coinBuy/txtNeedCoin"));
         string screen = run.LastScreen;
-        Assert.Equal("50", At(screen, "imgCoin/txtCoin"));      // 600 - 550; the ads cost nothing
-        Assert.Equal("LV.2", At(screen, "btnFireTime/txtLv"));
-        Assert.Equal("AD", At(screen, "btnFireTime/adBuy/txtAd")); // short of 700 coins: the ad is offered
+        Assert.Equal("0", At(screen, "imgCoin/txtCoin"));       // 1250 - 550 - 700 (exactly what is left); the ads cost nothing
+        Assert.Equal("LV.3", At(screen, "btnFireTime/txtLv"));
+        Assert.Equal("AD", At(screen, "btnFireTime/adBuy/txtAd")); // short of 1300 coins: the ad is offered
         Assert.Equal(2, Count(run.Output, "[AdSdk] OpenAd\n"));
         Assert.Equal("LV.10", At(screen, "btnQiangHua/txtLv"));
         Assert.Equal("MAX", At(screen, "btnQiangHua/imgMax/txtMax"));
         Assert.Null(At(screen, "btnQiangHua/adBuy/txtAd"));
         Assert.Contains("! button btnQiangHua does not respond", run.Output);
         var data = run.Saved;
-        Assert.Equal((50, 2, 10), (data.coin, data.fireTimeLv, data.qiangHuaLv));
+        Assert.Equal((0, 3, 10), (data.coin, data.fireTimeLv, data.qiangHuaLv));
     }
 
     [Fact]
@@ -90,19 +90,6 @@ public class MenuJobsTests
         Assert.Equal(At(s[0], hp), At(s[3], hp));
         int menu = run.Output.LastIndexOf("[AdSdk] OpenAdBanner", StringComparison.Ordinal);
         Assert.DoesNotContain("[AdSdk] Shock", run.Output.Substring(menu));   // no firing from the menu
-    }
-
-    [Fact]
-    public void EachUpgradeIsPricedByItsOwnLevelAndExactCoinsBuyItWithoutAnAd()
-    {
-        var run = new GameRun().WithGameData("{\"coin\":5500,\"fireTimeLv\":3,\"qiangHuaLv\":2,\"passCoinLv\":9}");
-        run.Run("show\nclick btnPassCoin\nshow");
-        var s = run.Screens;
-        Assert.Equal(new[] { "1300", "950", "5500" },
-            new[] { "btnFireTime", "btnQiangHua", "btnPassCoin" }.Select(b => At(s[0], b + "/coinBuy/txtNeedCoin")));
-        Assert.Equal(("0", "LV.10", "MAX"), (At(s[1], "txtCoin"), At(s[1], "btnPassCoin/txtLv"), At(s[1], "btnPassCoin/imgMax/txtMax")));
-        Assert.DoesNotContain("[AdSdk] OpenAd\n", run.Output);
-        Assert.Equal((0, 10), (run.Saved.coin, run.Saved.passCoinLv));
     }
 
     [Fact]

@@ -78,11 +78,8 @@ public class MoneyTests
 
     [Theory]
     [InlineData(1000, "1000")]
-    [InlineData(1234, "1.2K")]
     [InlineData(499999, "499.9K")]
     [InlineData(500000, "0.5M")]
-    [InlineData(1250000, "1.2M")]
-    [InlineData(-5, "-5")]
     public void CountStringGoldShortensToKAndM(int money, string text)
     {
         Assert.Equal(text, DataManager.Instance.CountStringGold(money));

@@ -13,22 +13,22 @@ public class ResourcesTests
         {
             var level = Resources.Load(path) as GameObject;
             Assert.True(level != null, path);
-            var wall = level.GetComponentInChildren<BarracksWallCtrl>(true);
+            var wall = level.GetComponentInChildren<BarracksWallCtrl>();
             Assert.True(wall != null && wall.transform.childCount > 0, path);
             foreach (Transform barracks in wall.transform) Assert.True(barracks.GetComponent<EnemyBarracks>() != null, path);
             // At the end of its track the platform's box stays clear of every barracks' box: a soldier dying there is not counted.
-            var platform = level.GetComponentInChildren<MoveCubeCtrl>(true);
+            var platform = level.GetComponentInChildren<MoveCubeCtrl>();
             if (platform != null)
             {
                 var box = platform.GetComponent<BoxCollider>();
                 float front = platform.Max_Z + box.center.z + box.size.z / 2;
-                foreach (var barracks in wall.GetComponentsInChildren<EnemyBarracks>(true))
+                foreach (Transform barracks in wall.transform)
                 {
                     var b = barracks.GetComponent<BoxCollider>();
-                    Assert.True(front < barracks.transform.position.z + b.center.z - b.size.z / 2, path);
+                    Assert.True(front < barracks.position.z + b.center.z - b.size.z / 2, path);
                 }
             }
-            Assert.True(level.GetComponentInChildren<GameOverCubeCtrl>(true) != null, path);
+            Assert.True(level.GetComponentInChildren<GameOverCubeCtrl>() != null, path);
         }
     }
 }

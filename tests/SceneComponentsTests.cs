@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using RENTAREL;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
 // F12 scene components and bases, and F6 camera moves: each builds its own few objects and runs frames.
 [Collection("Game")]
@@ -22,7 +23,8 @@ public class SceneComponentsTests : IDisposable
 
     public void Dispose()
     {
-        foreach (var go in made) if (go) UnityEngine.Object.DestroyImmediate(go);
+        foreach (var go in made) if (go) UnityEngine.Object.Destroy(go);
+        Player.RunFrame();
     }
 
     [Fact]
@@ -173,15 +175,16 @@ public class SceneComponentsTests : IDisposable
             t.position = new Vector3(0, 10, 0);
             t.rotation = Quaternion.Euler(30, 0, 0);
             handle.SetCameraPos(new Vector3(0.2f, 10, 0));
-            Assert.True(new Vector3(0.2f, 10, 0) == t.position, t.position.ToString());   // near: at once
+            Near(new Vector3(0.2f, 10, 0), t.position);   // near: at once
 
             handle.SetCameraPos(new Vector3(0.2f, 10, 6));          // far: over 0.2 s, turning to (0,0,0)
             Player.RunSeconds(0.1f);
             Assert.InRange(t.position.z, 1, 5);
             handle.SetCameraPos(new Vector3(0.2f, 10, -20));        // dropped while moving
             Player.RunSeconds(0.15f);
-            Assert.True(new Vector3(0.2f, 10, 6) == t.position, t.position.ToString());
-            Assert.True(Quaternion.Angle(Quaternion.identity, t.rotation) < 0.1f);
+            Near(new Vector3(0.2f, 10, 6), t.position);
+            Near(Vector3.forward, t.forward);   // turned back level
+            Near(Vector3.up, t.rotation * Vector3.up);
 
             handle.SetFieldOfView(35, 0.5f);
             Player.RunSeconds(0.25f);
@@ -193,10 +196,10 @@ public class SceneComponentsTests : IDisposable
             Player.RunSeconds(0.05f);
             handle.SetMandatoryCamera(new Vector3(5, 5, 5));
             Player.RunSeconds(0.3f);
-            Assert.True(new Vector3(5, 5, 5) == t.position, t.position.ToString());          // the animation no longer moves it
+            Near(new Vector3(5, 5, 5), t.position);          // the animation no longer moves it
             handle.SetCameraPos(new Vector3(5, 5, 15));               // and animated moves are taken again
             Player.RunSeconds(0.25f);
-            Assert.True(new Vector3(5, 5, 15) == t.position, t.position.ToString());
+            Near(new Vector3(5, 5, 15), t.position);
         }
         finally
         {

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 9: the three slips, each caught where the game shows it.
+// Issue 9: the three slips, each caught where the game shows it (the picture numbers' test is F3's too).
 [Collection("Game")]
 public class SlipsTests
 {
@@ -30,15 +30,23 @@ public class SlipsTests
     }
 
     [Fact]
-    public void AShorterPictureNumberHidesEverySlotBeforeIt()
+    public void F3_PictureNumbersFillEverySlot_ATooLongOneChangesNothing_AShorterOneHidesEverySlotBeforeIt()
     {
         MainSceneFixture.Ensure();
         var slots = new GameObject("slots", typeof(RectTransform));
         for (int i = 0; i < 5; i++) new GameObject("n" + i, typeof(RectTransform), typeof(RawImage)).transform.SetParent(slots.transform, false);
-        UIManager.Instance.ShowPictrueNum(slots.transform, 123);
+        RawImage[] raws = slots.transform.Cast<Transform>().Select(t => t.GetComponent<RawImage>()).ToArray();
+        UIManager.Instance.ShowPictrueNum(slots.transform, -4712);
+        Player.RunFrames(2);
+        Assert.All(raws, r => Assert.True(r.gameObject.activeSelf && r.texture != null, r.name));
+        Assert.Equal(5, raws.Select(r => r.texture).Distinct().Count());
+        Texture[] before = raws.Select(r => r.texture).ToArray();
+        UIManager.Instance.ShowPictrueNum(slots.transform, 123456);   // too long for the slots: nothing changes
+        Player.RunFrames(2);
+        Assert.Equal(before, raws.Select(r => r.texture));
         UIManager.Instance.ShowPictrueNum(slots.transform, 42);
         Player.RunFrames(2);
-        Assert.Equal(new[] { false, false, false, true, true }, slots.GetComponentsInChildren<RawImage>(true).Select(r => r.gameObject.activeSelf));
+        Assert.Equal(new[] { false, false, false, true, true }, raws.Select(r => r.gameObject.activeSelf));
         Object.Destroy(slots);
         Player.RunFrame();
     }

@@ -39,7 +39,7 @@ namespace RENTAREL
 
         protected override void Init()
         {
-            strUrlPath = System.Environment.GetEnvironmentVariable("HOTFIX_URL") ?? "https://oss.example/tfu3d/";
+            strUrlPath = Environment.GetEnvironmentVariable("HOTFIX_URL") ?? "https://oss.example/tfu3d/";
             strCurProjectName = "SanGuo";
             strVersionTxt = "Version.txt";
             strResInfoTxt = "ResInfoJson.txt";

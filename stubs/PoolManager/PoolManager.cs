@@ -1,4 +1,4 @@
-// Stands in for PoolManager (PathologicalGames): PoolManager.Pools[name].Despawn(Transform) keeps the instance, deactivated, in the named pool.
+// Stands in for PoolManager (PathologicalGames): PoolManager.Pools[name].Despawn(Transform) deactivates the instance; nothing spawns it again.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -21,7 +21,7 @@ namespace PathologicalGames
                 SpawnPool pool;
                 if (!pools.TryGetValue(key, out pool))
                 {
-                    pool = new SpawnPool(key);
+                    pool = new SpawnPool();
                     pools[key] = pool;
                 }
                 return pool;
@@ -31,19 +31,10 @@ namespace PathologicalGames
 
     public class SpawnPool
     {
-        public string poolName;
-        private readonly List<Transform> despawned = new List<Transform>();
-
-        public SpawnPool(string name)
-        {
-            poolName = name;
-        }
-
-        /// <summary>Deactivates the instance and keeps it in this pool.</summary>
+        /// <summary>Deactivates the instance.</summary>
         public void Despawn(Transform instance)
         {
             instance.gameObject.SetActive(false);
-            if (!despawned.Contains(instance)) despawned.Add(instance);
         }
     }
 }

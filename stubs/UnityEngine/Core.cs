@@ -36,25 +36,11 @@ namespace UnityEngine
             if (t > 0) Player.AfterSeconds(t, () => Destroy(obj, 0));
             else Player.QueueDestroy(obj);
         }
-        public static void DestroyImmediate(Object obj) { if (obj) Player.DestroyNow(obj); }
 
-        public static Object Instantiate(Object original) => Player.Clone(original, null, null, null, false);
-        public static Object Instantiate(Object original, Transform parent) => Player.Clone(original, parent, null, null, false);
-        public static Object Instantiate(Object original, Transform parent, bool worldPositionStays) => Player.Clone(original, parent, null, null, worldPositionStays);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Player.Clone(original, null, position, rotation, true);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Player.Clone(original, parent, position, rotation, true);
+        public static Object Instantiate(Object original) => Player.Clone(original, null, null, null);
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Player.Clone(original, parent, position, rotation);
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Instantiate((Object)original, position, rotation, parent);
-
-        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-        public static Object FindObjectOfType(Type type)
-        {
-            foreach (var go in Player.SceneObjects)
-                if (go.activeInHierarchy) { var c = go.GetComponent(type); if (c != null) return c; }
-            return null;
-        }
     }
 
     public sealed partial class GameObject : Object
@@ -68,9 +54,7 @@ namespace UnityEngine
         [NonSerialized] internal bool m_isAsset;
         [NonSerialized] internal bool m_inScene;
         public string tag = "Untagged";
-        public int layer;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, new Type[0]) { }
         public GameObject(string name, params Type[] components)
         {
@@ -133,10 +117,7 @@ namespace UnityEngine
             foreach (var c in m_components) if (!c.m_destroyed && c.GetType().Name == type) return c;
             return null;
         }
-        public T[] GetComponents<T>() => m_components.Where(c => c is T && !c.m_destroyed).Cast<T>().ToArray();
         public T GetComponentInChildren<T>() => m_transform.GetComponentInChildren<T>();
-        public T GetComponentInChildren<T>(bool includeInactive) => m_transform.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_transform.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => m_transform.GetComponentInParent<T>();
 
 
@@ -167,14 +148,9 @@ namespace UnityEngine
         public Transform transform => m_gameObject?.m_transform;
         internal override string GetName() => m_gameObject?.name ?? "";
         internal override void SetName(string value) { if (m_gameObject != null) m_gameObject.name = value; }
-        public string tag { get => m_gameObject.tag; set => m_gameObject.tag = value; }
+        public string tag => m_gameObject.tag;
         public T GetComponent<T>() => m_gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => m_gameObject.GetComponent(type);
-        public Component GetComponent(string type) => m_gameObject.GetComponent(type);
-        public T[] GetComponents<T>() => m_gameObject.GetComponents<T>();
         public T GetComponentInChildren<T>() => m_gameObject.GetComponentInChildren<T>();
-        public T GetComponentInChildren<T>(bool includeInactive) => m_gameObject.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_gameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => m_gameObject.GetComponentInParent<T>();
     }
 
@@ -218,12 +194,11 @@ namespace UnityEngine
             co.Step();
             return co;
         }
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-        public Coroutine StartCoroutine(string methodName, object value)
+        public Coroutine StartCoroutine(string methodName)
         {
             var m = Player.FindMethod(GetType(), methodName);
             if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-            var co = StartCoroutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null));
+            var co = StartCoroutine((IEnumerator)m.Invoke(this, null));
             if (co != null) co.m_methodName = methodName;
             return co;
         }
@@ -232,14 +207,13 @@ namespace UnityEngine
         {
             var m = Player.FindMethod(GetType(), methodName);
             if (m == null) { Debug.LogError("Trying to Invoke method: " + GetType().Name + "." + methodName + " couldn't be called."); return; }
-            m_invokes.Add(new Player.Timer { owner = this, name = methodName, due = Time.time + time, action = () => m.Invoke(this, null) });
+            m_invokes.Add(new Player.Timer { owner = this, due = Time.time + time, action = () => m.Invoke(this, null) });
         }
         public void CancelInvoke() { m_invokes.Clear(); }
-        public void CancelInvoke(string methodName) { m_invokes.RemoveAll(t => t.name == methodName); }
     }
 
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field)]
-    public class RangeAttribute : Attribute { public readonly float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
+    public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
 }

@@ -5,19 +5,16 @@ using UnityEngine.UI;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z }
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum KeyCode { Q = 113 }
     public struct Touch
     {
         public int fingerId { get; set; }
-        public Vector2 position { get; set; }
-        public TouchPhase phase { get; set; }
     }
 
     public static partial class Input
     {
         static bool s_held, s_down, s_up, s_overUI;
-        static Vector3 s_position = new Vector3(540, 1124, 0), s_lastPosition;
+        static Vector3 s_position = new Vector3(540, 1124, 0);
         static readonly Queue<(string kind, Vector2 pos, bool ui, Button button)> s_pending = new Queue<(string, Vector2, bool, Button)>();
         static readonly HashSet<KeyCode> s_keysDown = new HashSet<KeyCode>(), s_keysPending = new HashSet<KeyCode>();
         static Button s_click;
@@ -26,12 +23,7 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) => button == 0 && s_down;
         public static bool GetMouseButton(int button) => button == 0 && s_held;
         public static bool GetMouseButtonUp(int button) => button == 0 && s_up;
-        public static int touchCount => s_held || s_up ? 1 : 0;
-        public static Touch GetTouch(int index) => new Touch
-        {
-            fingerId = 0, position = s_position,
-            phase = s_down ? TouchPhase.Began : s_up ? TouchPhase.Ended : s_position != s_lastPosition ? TouchPhase.Moved : TouchPhase.Stationary,
-        };
+        public static Touch GetTouch(int index) => new Touch { fingerId = 0 };
         public static bool GetKeyDown(KeyCode key) => s_keysDown.Contains(key);
 
         internal static bool PointerOverUI => s_overUI && (s_held || s_up);
@@ -42,7 +34,6 @@ namespace UnityEngine
         /// <summary>Applies at most one pointer change a frame, so Down and Up each fall in their own frame.</summary>
         internal static void BeginFrame()
         {
-            s_lastPosition = s_position;
             foreach (var k in s_keysPending) s_keysDown.Add(k);
             s_keysPending.Clear();
             while (s_pending.Count > 0)
@@ -114,7 +105,6 @@ namespace UnityEngine
             void OnEnable() { current = this; }
             void OnDisable() { if (current == this) current = null; }
             /// <summary>True while the pointer's press was made on a UI element.</summary>
-            public bool IsPointerOverGameObject() => Input.PointerOverUI;
             public bool IsPointerOverGameObject(int pointerId) => Input.PointerOverUI;
         }
     }

@@ -12,12 +12,11 @@ namespace UnityEngine
     {
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1;
-        public static float time { get; internal set; }
-        public static float unscaledTime { get; internal set; }
-        public static float fixedTime { get; internal set; }
-        public static int frameCount { get; internal set; }
+        // The loop's own clocks; the game reads only the deltas and the scale.
+        internal const float fixedDeltaTime = 0.02f;
+        internal static float time, unscaledTime;
+        internal static int frameCount;
     }
 
     public class YieldInstruction { }
@@ -26,12 +25,9 @@ namespace UnityEngine
         internal readonly float m_seconds;
         public WaitForSeconds(float seconds) { m_seconds = seconds; }
     }
-    public abstract class CustomYieldInstruction : IEnumerator
+    public abstract class CustomYieldInstruction
     {
         public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public virtual void Reset() { }
     }
     public sealed class WaitUntil : CustomYieldInstruction
     {
@@ -116,7 +112,7 @@ namespace UnityEngine
     public static partial class Player
     {
         public const float FrameTime = 1f / 60f;
-        internal class Timer { public MonoBehaviour owner; public string name; public float due; public Action action; }
+        internal class Timer { public MonoBehaviour owner; public float due; public Action action; }
 
         static readonly List<GameObject> s_scene = new List<GameObject>();
         static readonly Dictionary<string, Action> s_scenes = new Dictionary<string, Action>();
@@ -127,7 +123,6 @@ namespace UnityEngine
         static readonly List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
         static float s_fixedAccumulator;
 
-        public static string CurrentScene { get; private set; }
         /// <summary>Every object of the playing scene, in creation order.</summary>
         public static IReadOnlyList<GameObject> SceneObjects => s_scene.ToArray();
 
@@ -139,7 +134,6 @@ namespace UnityEngine
             if (!s_scenes.TryGetValue(name, out var build)) throw new ArgumentException("Scene '" + name + "' is not registered");
             foreach (var go in s_scene.ToArray()) if (go.transform.m_parent == null) DestroyNow(go);
             s_timers.Clear();
-            CurrentScene = name;
             build();
         }
 
@@ -156,7 +150,6 @@ namespace UnityEngine
             {
                 s_fixedAccumulator -= Time.fixedDeltaTime;
                 Time.deltaTime = Time.fixedDeltaTime;
-                Time.fixedTime += Time.fixedDeltaTime;
                 ForEachBehaviour("FixedUpdate");
                 Physics.Step(Time.fixedDeltaTime);
             }
@@ -344,7 +337,7 @@ namespace UnityEngine
         }
 
         // ---- Instantiate ----
-        internal static Object Clone(Object original, Transform parent, Vector3? position, Quaternion? rotation, bool worldPositionStays)
+        internal static Object Clone(Object original, Transform parent, Vector3? position, Quaternion? rotation)
         {
             if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject srcGo = original as GameObject ?? (original as Component)?.gameObject;
@@ -371,11 +364,6 @@ namespace UnityEngine
                 rt.position = position.Value;
                 rt.rotation = rotation.Value;
             }
-            else if (parent != null)
-            {
-                rt.m_parent = parent; parent.m_children.Add(rt);
-                if (worldPositionStays) { rt.position = srcGo.transform.position; rt.rotation = srcGo.transform.rotation; }
-            }
             // Awake and OnEnable once the whole copy exists, as Unity does.
             foreach (var g in created)
                 if (g.activeInHierarchy) foreach (var c in g.m_components.ToArray()) if (g.activeInHierarchy) WakeComponent(c);
@@ -384,7 +372,7 @@ namespace UnityEngine
 
         static GameObject CopyTree(GameObject src, Dictionary<Object, Object> map, List<GameObject> created)
         {
-            var go = new GameObject(src.name) { tag = src.tag, layer = src.layer };
+            var go = new GameObject(src.name) { tag = src.tag };
             go.m_activeSelf = src.m_activeSelf;
             created.Add(go);
             map[src] = go;
@@ -432,7 +420,7 @@ namespace UnityEngine
                 case null: return null;
                 case Object o: return map.TryGetValue(o, out var m) ? m : o;
                 case string _: return v;
-                case Events.UnityEventBase _: return Activator.CreateInstance(v.GetType());
+                case Events.UnityEvent _: return Activator.CreateInstance(v.GetType());
                 case Array a:
                     var arr = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
                     for (int i = 0; i < a.Length; i++) arr.SetValue(CloneValue(a.GetValue(i), map, null), i);

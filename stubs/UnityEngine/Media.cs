@@ -6,7 +6,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
 
     public partial class Texture : Object
     {
@@ -70,9 +70,7 @@ namespace UnityEngine
                 for (int x = 0; x < (int)source.width; x++)
                     if (destX + x < width && destY + y < height) SetPixel(destX + x, destY + y, format == TextureFormat.RGB24 ? Color.black : Color.clear);
         }
-        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) => ReadPixels(source, destX, destY);
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
     }
 
     public partial class RenderTexture : Texture
@@ -83,33 +81,18 @@ namespace UnityEngine
 
     public sealed partial class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
-            new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), name = texture?.name };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { rect = rect, name = texture?.name };
     }
 
-    public partial class Material : Object
-    {
-        public Color color = Color.white;
-        public Texture mainTexture;
-        public Material() { }
-        public Material(Material source) { color = source.color; mainTexture = source.mainTexture; name = source.name; }
-    }
+    public partial class Material : Object { }
 
     public sealed partial class AudioClip : Object
     {
         public float length { get; internal set; }
     }
 
-    public sealed partial class TextAsset : Object
-    {
-        public TextAsset() : this("") { }
-        public TextAsset(string text) { this.text = text; }
-        public string text { get; }
-        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text);
-    }
+    public sealed partial class TextAsset : Object { }
 
     public partial class Behaviour
     {
@@ -119,10 +102,8 @@ namespace UnityEngine
 
     public partial class Renderer : Component
     {
-        public bool enabled = true;
         public Material material;
     }
-    public partial class MeshRenderer : Renderer { }
     public partial class SkinnedMeshRenderer : Renderer { }
 
     /// <summary>Plays from Play until the clip's length has passed (real time), or until Stop when looping.</summary>
@@ -135,28 +116,20 @@ namespace UnityEngine
         public bool isPlaying => m_playing && clip != null && gameObject.activeInHierarchy && (loop || Time.unscaledTime - m_started < clip.length);
         public void Play() { m_playing = true; m_started = Time.unscaledTime; }
         public void Stop() { m_playing = false; }
-        public void Pause() { m_playing = false; }
         internal override void OnBecameInactive() { m_playing = false; }
     }
 
-    /// <summary>Keeps the triggers, state and speed it is given.</summary>
+    /// <summary>Keeps the speed it is given; triggers and states animate nothing.</summary>
     public partial class Animator : Behaviour
     {
         public float speed = 1;
-        public string lastTrigger { get; private set; }
-        public string currentState { get; private set; }
-        public void SetTrigger(string name) { lastTrigger = name; }
-        public void Play(string stateName) => Play(stateName, -1, 0);
-        public void Play(string stateName, int layer) => Play(stateName, layer, 0);
-        public void Play(string stateName, int layer, float normalizedTime) { currentState = stateName; }
+        public void SetTrigger(string name) { }
+        public void Play(string stateName, int layer, float normalizedTime) { }
     }
 
     public partial class ParticleSystem : Component
     {
         public Color startColor = Color.white;
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
     }
 
 
@@ -164,9 +137,6 @@ namespace UnityEngine
     {
         public float fieldOfView = 60;
         public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0);
-        public bool orthographic;
-        public float orthographicSize = 5;
-        public float aspect => (float)Screen.width / Screen.height;
 
         /// <summary>The enabled camera of an active object tagged MainCamera.</summary>
         public static Camera main
@@ -183,8 +153,7 @@ namespace UnityEngine
         public Vector3 WorldToViewportPoint(Vector3 position)
         {
             Vector3 v = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-            if (orthographic)
-                return new Vector3(0.5f + v.x / (orthographicSize * aspect) * 0.5f, 0.5f + v.y / orthographicSize * 0.5f, v.z);
+            float aspect = (float)Screen.width / Screen.height;
             float t = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
             float z = Math.Abs(v.z) < 1e-6f ? 1e-6f : v.z;
             return new Vector3(0.5f + v.x / (z * t * aspect) * 0.5f, 0.5f + v.y / (z * t) * 0.5f, v.z);

@@ -7,8 +7,8 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
-    public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
+    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
+    public enum ScreenOrientation { Portrait = 1 }
 
     public static partial class Application
     {
@@ -30,7 +30,6 @@ namespace UnityEngine
                 return s_persistent;
             }
         }
-        public static void Quit() => Player.Quit();
     }
 
     public static partial class Screen
@@ -48,9 +47,7 @@ namespace UnityEngine
     public static partial class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
-        public static void Log(object message, Object context) => Log(message);
         public static void LogError(object message) => Console.WriteLine("Error: " + message);
-        public static void LogError(object message, Object context) => LogError(message);
         public static void LogException(Exception e) => Console.WriteLine("Exception: " + e);
     }
 
@@ -74,7 +71,5 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0) => Get(key, "int") is string s ? int.Parse(s, System.Globalization.CultureInfo.InvariantCulture) : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Get(key, "string") ?? defaultValue;
         public static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
-        /// <summary>Host side: forget what is in memory, so that the next read comes from the file (a new start).</summary>
-        internal static void Reload() { s_values = null; }
     }
 }

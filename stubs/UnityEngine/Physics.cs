@@ -5,35 +5,20 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
-
     public partial class Rigidbody : Component
     {
         public Vector3 velocity;
         public float mass = 1;
         public float drag;
-        public bool isKinematic;
         [NonSerialized] internal Vector3 m_force;
 
-        public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
-        public void AddForce(Vector3 force, ForceMode mode)
-        {
-            switch (mode)
-            {
-                case ForceMode.Force: m_force += force / mass; break;
-                case ForceMode.Acceleration: m_force += force; break;
-                case ForceMode.Impulse: velocity += force / mass; break;
-                case ForceMode.VelocityChange: velocity += force; break;
-            }
-        }
-        public Vector3 position { get => transform.position; set => transform.position = value; }
+        /// <summary>A continuous force (ForceMode.Force): applied over the next fixed step.</summary>
+        public void AddForce(Vector3 force) { m_force += force / mass; }
     }
 
     public partial class Collider : Component
     {
         public bool isTrigger;
-        [SerializeField] bool m_enabled = true;
-        public bool enabled { get => m_enabled; set => m_enabled = value; }
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
         internal virtual bool Bounds(out Vector3 min, out Vector3 max) { min = max = Vector3.zero; return false; }
     }
@@ -57,7 +42,6 @@ namespace UnityEngine
         public Collider collider { get; internal set; }
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
-        public Vector3 relativeVelocity { get; internal set; }
     }
 
     public static partial class Physics
@@ -74,14 +58,14 @@ namespace UnityEngine
                 if (!go.activeInHierarchy) continue;
                 foreach (var comp in go.m_components)
                 {
-                    if (comp is Rigidbody rb && !rb.m_destroyed && !rb.isKinematic)
+                    if (comp is Rigidbody rb && !rb.m_destroyed)
                     {
                         rb.velocity += rb.m_force * dt;
                         rb.m_force = Vector3.zero;
                         if (rb.drag > 0) rb.velocity *= Math.Max(0, 1 - rb.drag * dt);
                         rb.transform.position += rb.velocity * dt;
                     }
-                    else if (comp is Collider col && col.enabled && !col.m_destroyed) colliders.Add(col);
+                    else if (comp is Collider col && !col.m_destroyed) colliders.Add(col);
                 }
             }
             foreach (var col in colliders)
@@ -127,10 +111,9 @@ namespace UnityEngine
         static void NotifyCollision((Collider a, Collider b) p)
         {
             if (!Live(p)) return;
-            Vector3 va = p.a.attachedRigidbody?.velocity ?? Vector3.zero, vb = p.b.attachedRigidbody?.velocity ?? Vector3.zero;
-            Player.Send(p.a.gameObject, "OnCollisionEnter", new Collision { collider = p.b, relativeVelocity = vb - va });
+            Player.Send(p.a.gameObject, "OnCollisionEnter", new Collision { collider = p.b });
             if (!Live(p)) return;
-            Player.Send(p.b.gameObject, "OnCollisionEnter", new Collision { collider = p.a, relativeVelocity = va - vb });
+            Player.Send(p.b.gameObject, "OnCollisionEnter", new Collision { collider = p.a });
         }
     }
 }

@@ -119,7 +119,7 @@ namespace UnityEngine
                             case "tag": go.tag = v; break;
                             case "active": if (!bool.Parse(v)) inactive.Add(go); break;
                             case "pos": go.transform.localPosition = (Vector3)Value(typeof(Vector3), v); break;
-                            case "rot": go.transform.localEulerAngles = (Vector3)Value(typeof(Vector3), v); break;
+                            case "rot": go.transform.localRotation = Quaternion.Euler((Vector3)Value(typeof(Vector3), v)); break;
                             case "scale": go.transform.localScale = (Vector3)Value(typeof(Vector3), v); break;
                             default: throw new FormatException($"prefab {name} line {n + 1}: unknown key {k}");
                         }

@@ -11,11 +11,8 @@ namespace XLua
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct | AttributeTargets.Interface | AttributeTargets.Enum | AttributeTargets.Delegate | AttributeTargets.Property | AttributeTargets.Field)]
     public class LuaCallCSharpAttribute : Attribute
     {
-        public GenFlag Flag { get; private set; }
-
         public LuaCallCSharpAttribute(GenFlag flag = GenFlag.No)
         {
-            Flag = flag;
         }
     }
 }
