@@ -53,9 +53,9 @@ public class UIHandle : MonoBehaviour {
 
         percentWidth = (int)(rectTransform.sizeDelta.x / width * 1000);
         percentHeight = (int)(rectTransform.sizeDelta.y / height * 1000);
-        percentLeft = (int)((width / 2 + adBox.localPosition.x) / width * 1000);
+        percentLeft = (int)((width / 2 + adBox.localPosition.x - rectTransform.sizeDelta.x / 2) / width * 1000);
         // UI y grows upward, so it is subtracted to measure down from the top.
-        percentTop = (int)((height / 2 - adBox.localPosition.y) / height * 1000);
+        percentTop = (int)((height / 2 - adBox.localPosition.y - rectTransform.sizeDelta.y / 2) / height * 1000);
 
     }
 }

@@ -68,6 +68,7 @@ public class BattleJobsTests
         var s = run.Screens;
         Assert.Contains(Failed, s[0]);
         Assert.Equal("0", At(s[0], "Panel_GameFail(Clone)/panel/imgCoin/txtCoin"));
+        Assert.Contains("[AdSdk] OpenAdExpress 700 37 925 222", run.Output);   // AdPage's top-left corner, as in G12
         Assert.DoesNotContain(Failed, s[1]);
         Assert.Equal("0", At(s[1], "txtScore"));
         Assert.DoesNotContain(Failed, s[2]);   // at 21.7 s: the wave sent at 9.2 s is gone
@@ -85,6 +86,7 @@ public class BattleJobsTests
         var s = run.Screens;
         int score = int.Parse(At(s[0], "Panel_GamePass(Clone)/panel/txtCoin"));
         Assert.True(score > 0);
+        Assert.Contains("[AdSdk] OpenAdExpress 700 37 925 222", run.Output);   // AdPage's top-left corner, as in G12
         var offers = s.Take(33).Select(x => int.Parse(At(x, "btnADLing/txtADCoin"))).Distinct().OrderBy(x => x);
         Assert.Equal(new[] { 2, 3, 4, 5 }.Select(m => m * score), offers);
         var data = run.Saved;
@@ -173,7 +175,7 @@ public class BattleRulesTests : IDisposable
     static List<GameObject> Alive() => Soldiers.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.gameObject).ToList();
 
     /// <summary>Takes every soldier off the field: moved away from what they touch, and the fallen ones given time to
-    /// go back to the pool (one fallen as the level is left is pooled twice, and then handed out twice).</summary>
+    /// go back to the pool.</summary>
     static void Clear()
     {
         foreach (var s in Alive()) s.transform.position = new Vector3(500, 0, 0);
@@ -234,6 +236,26 @@ public class BattleRulesTests : IDisposable
         Player.Flush();
         Assert.False(Shown("panel/imgSongKai"));
         Assert.Single(Alive(), s => Main.GetSoldierHP(s) == 8);   // 5 + strong-shot level 3
+    }
+
+    [Fact]
+    public void AFallingSoldierIsPooledOnce_WhenHitAgainOrWhenTheLevelIsLeft()
+    {
+        Play(1);
+        Vector3 far = new Vector3(500, 0, 0);
+        foreach (bool leave in new[] { false, true })
+        {
+            var fallen = Soldier(far, 2);
+            Main.SoldierDie(fallen);
+            if (leave) Main.SH.RemoveAtAll(); else Main.SoldierBeAttack(fallen, 1);
+            Player.RunSeconds(0.35f);
+            // The pool hands soldiers out first in, first out: once the fallen one is out again, the next one is another.
+            for (int i = 0; i < 1000 && !fallen.activeSelf; i++) Main.CreateSoldier(far, Quaternion.identity, Soldiers, 1);
+            int alive = Alive().Count;
+            Main.CreateSoldier(far, Quaternion.identity, Soldiers, 1);
+            Assert.Equal(alive + 1, Alive().Count);
+            Clear();
+        }
     }
 
     [Fact]

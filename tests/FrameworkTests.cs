@@ -61,8 +61,8 @@ public class FrameworkTests : IDisposable
         string log = Logged(() => UIManager.Instance.ShowPanel<Panel_Set>());
         Transform set = UIManager.Instance.GetPanel<Panel_Set>().m_myTran, bg = set.Find("panel/imgBg");
         Assert.Equal(0, Time.timeScale);
-        // AdPage, 1000 x 500 at (0, -700), in thousandths of the 1080 x 2248 screen.
-        Assert.Contains("[AdSdk] OpenAdExpress 811 500 925 222", log);
+        // AdPage, 1000 x 500 at (0, -700), in thousandths of the 1080 x 2248 screen: its top edge at 700, its left at 37.
+        Assert.Contains("[AdSdk] OpenAdExpress 700 37 925 222", log);
         Assert.Contains("[AdSdk] CloseAdBanner", log);
 
         Transform sound = bg.Find("item_1/btnShengYin"), shake = bg.Find("item_2/btnZhenDong");
@@ -411,7 +411,7 @@ public class FrameworkTests : IDisposable
         });
         foreach (string call in new[] { "OpenAdBanner", "OpenAdNativeBanner 100", "OpenAdInters", "OpenAdNativeInters", "OpenAd\n" })
             Assert.Contains("[AdSdk] " + call, log.Replace("\r", ""));
-        // Width 500 and height 250 thousandths, its left edge at 750 and its top at 375.
-        Assert.Contains("[AdSdk] OpenAdExpress 375 750 500 250", log);
+        // Width 500 and height 250 thousandths, its left edge at 500 and its top at 250.
+        Assert.Contains("[AdSdk] OpenAdExpress 250 500 500 250", log);
     }
 }

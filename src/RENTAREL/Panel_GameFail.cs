@@ -97,8 +97,8 @@ namespace RENTAREL
             percentHeight = (int)((rect.sizeDelta.y / height) * 1000);
             // Left and top convert the centre-based local position to an offset from the top-left
             // corner; top subtracts because UI y grows upward.
-            percentLeft = (int)(((width / 2 + tran.localPosition.x) / width) * 1000);
-            percentTop = (int)(((height / 2 - tran.localPosition.y) / height) * 1000);
+            percentLeft = (int)(((width / 2 + tran.localPosition.x - rect.sizeDelta.x / 2) / width) * 1000);
+            percentTop = (int)(((height / 2 - tran.localPosition.y - rect.sizeDelta.y / 2) / height) * 1000);
         }
         //打开Ad
         private void __OpenExpressAd()

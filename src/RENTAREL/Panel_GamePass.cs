@@ -105,13 +105,14 @@ namespace RENTAREL
         private void __BtnADLingClick()
         {
             ToolsManager.Instance.PlayAudio(0);
+            isZhuan = false;
             AndroidInvoke.LyGame.OpenAd(__ADLing);
         }
         //广告回调
         private void __ADLing()
         {
             ToolsManager.Instance.PlayAudio(2);
-            // Stopping the dial first freezes beiShu at the value the player saw.
+            // The dial stopped at the click, so beiShu is the value the player saw.
             isZhuan = false;
             gameData.coin += score * beiShu;
             // The level only advances when IsCoinLv returns false.
@@ -178,8 +179,8 @@ namespace RENTAREL
             float width = height / Screen.height * Screen.width;
             percentWidth = (int)((rect.sizeDelta.x / width) * 1000);
             percentHeight = (int)((rect.sizeDelta.y / height) * 1000);
-            percentLeft = (int)(((width / 2 + tran.localPosition.x) / width) * 1000);
-            percentTop = (int)(((height / 2 - tran.localPosition.y) / height) * 1000);
+            percentLeft = (int)(((width / 2 + tran.localPosition.x - rect.sizeDelta.x / 2) / width) * 1000);
+            percentTop = (int)(((height / 2 - tran.localPosition.y - rect.sizeDelta.y / 2) / height) * 1000);
         }
         //打开Ad
         private void __OpenExpressAd()

@@ -177,11 +177,11 @@ namespace RENTAREL
             percentWidth = (int)(ad2.sizeDelta.x / adWidth * 1000);
             percentHeight = (int)(ad2.sizeDelta.y / adHeight * 1000);
 
-            // localPosition is measured from the centre, so half the size is added to get the left
-            // edge and top edge. A centred AdPage gives left 500 and top 500. Y is flipped because
-            // the SDK counts downward from the top.
-            percentLeft = (int)(((adWidth / 2.0f) + ad.localPosition.x) / adWidth * 1000);
-            percentTop = (int)(((adHeight / 2.0f) - ad.localPosition.y) / adHeight * 1000);
+            // localPosition is the AdPage's centre, so half its size is taken off to get the left
+            // edge and top edge. A centred AdPage the size of the screen gives left 0 and top 0. Y is
+            // flipped because the SDK counts downward from the top.
+            percentLeft = (int)(((adWidth / 2.0f) + ad.localPosition.x - ad2.sizeDelta.x / 2.0f) / adWidth * 1000);
+            percentTop = (int)(((adHeight / 2.0f) - ad.localPosition.y - ad2.sizeDelta.y / 2.0f) / adHeight * 1000);
         }
         private void __OpenExpressAd() {
             LyGame.OpenAdExpress(percentTop, percentLeft, percentWidth, percentHeight);
