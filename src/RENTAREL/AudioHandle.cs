@@ -227,10 +227,10 @@ namespace RENTAREL
                 return;
             }
 
-            // Stops only the first matching slot, so two overlapping copies need two calls.
+            // Stops only the first matching slot still playing, so two overlapping copies need two calls.
             for (int index2 = 0; index2 < this.m_listCurIndex.Count; index2++)
             {
-                if(this.m_listCurIndex[index2] == index)
+                if(this.m_listCurIndex[index2] == index && this.m_listAudioNew[index2].isPlaying)
                 {
                     this.m_listAudioNew[index2].Stop();
                     this.m_listCurIndex[index2] = -1;

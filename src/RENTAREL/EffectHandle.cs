@@ -120,16 +120,16 @@ namespace RENTAREL
                 if (gaObj == null)
                 {
                     LogMag.Log("***********EffectLost:" + name);
+                    return null;
                 }
 
-                // The list entry and the delayed hide are set up even when loading failed and
-                // gaObj is null.
                 m_listObj.Add(gaObj);
                 // Uses scaled time, so the effect outlives a pause; the pooled variant uses real
                 // time.
                 ToolsManager.Instance.DelayCall(lifeSeconds, () =>
                 {
                     RemoveMySelf(gaObj);
+                    ToolsManager.Instance.DestroyObj(gaObj);
                 });
 
 

@@ -26,6 +26,7 @@ namespace RENTAREL
         bool isBig;
         bool isMove;
         strDelay str;
+        strDelay strDie;
 
         ///*********************接口*********************
         ///士兵管理层就是管理士兵的移动和攻击
@@ -127,7 +128,7 @@ namespace RENTAREL
                 // Pins the body during the 0.3 s before it is hidden and pooled.
                 m_rigidbody.mass = 10000;
                 m_rigidbody.drag = 10000;
-                ToolsManager.Instance.DelayCall(0.3f, DisableObj);
+                strDie = ToolsManager.Instance.DelayCall(0.3f, DisableObj);
             }
             else if (m_Hp == 1)
             {
@@ -189,9 +190,6 @@ namespace RENTAREL
         {
             m_tranModel.position = pos;
             m_tranModel.rotation = rota;
-            // This push is applied on every reuse, copies included, and a non-copy gets a second
-            // push after the reset.
-            m_rigidbody.AddForce(Vector3.forward * forwordForce);
             m_objModel.SetActive(true);
             m_Hp = hp;
             // A fresh list keeps pickups recorded on this reused soldier from reaching the
@@ -237,6 +235,8 @@ namespace RENTAREL
 
         void __RemoveAtAll()
         {
+            // A falling soldier is pooled here, so its pending DisableObj must not pool it again.
+            ToolsManager.Instance.RemoveDelay(strDie);
             m_objModel.SetActive(false);
         }
     }
@@ -493,7 +493,7 @@ namespace RENTAREL
         void __SoldierBeAttack(GameObject soldierObj, int attackValue)
         {
             Soldier soli;
-            if (m_ownSoldierDic.TryGetValue(soldierObj, out soli))
+            if (m_ownSoldierDic.TryGetValue(soldierObj, out soli) && !soli.isDie)
             {
                 soli.ReduceHp(attackValue);
             }
