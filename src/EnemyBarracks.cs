@@ -92,14 +92,14 @@ public class EnemyBarracks : MonoBehaviour {
     /// <param name="value"></param>
     public void BeAttack(int value) {
         // At zero the barracks is hidden and removed from the wall, and the last one removed wins
-        // the game. Above zero the damage dealt is added to the score.
+        // the game. The damage dealt is added to the score; a killing blow counts only the Hp left.
         Hp -= value;
         txtHp.text = Hp+"";
         if (Hp <= 0) {
+            MainManager.Instance.AddScore(value + Hp);
             Hp = 0;
             gameObject.SetActive(false);
             barracksWall.ReduceBarracks(gameObject);
-            MainManager.Instance.AddScore(Hp);            
         } else {
             MainManager.Instance.AddScore(value);
         }
