@@ -87,7 +87,7 @@ public class MoveCubeCtrl : MonoBehaviour
                         speed = -10;
                     }
                 }                
-                transform.Translate(transform.forward*speed*Time.deltaTime);
+                transform.Translate(Vector3.forward*speed*Time.deltaTime);
                 return;
             }
             // Once movement has stopped, the label is cleared.
