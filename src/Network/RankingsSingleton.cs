@@ -210,7 +210,8 @@ namespace Network {
         /// Only code 0 counts as success. Any other code, or an unparsable reply, yields null.
         /// </summary>
         UserInfo __RankingsLoginCallBackHandle(string str) {
-            UserInfo callBackInfo = JsonMapper.ToObject<UserInfo>(str);
+            UserInfo callBackInfo = null;
+            try { callBackInfo = JsonMapper.ToObject<UserInfo>(str); } catch (JsonException) { }
             if (callBackInfo != null) {
                 LogMag.Log("__RankingsLoginCallBackHandle,Code" + callBackInfo.code);
                 if (callBackInfo.code == 0)
@@ -287,7 +288,8 @@ namespace Network {
         /// <returns></returns>
         RankBackData __RankingsRequestCallBackHandle(string str)
         {
-            RankBackData callBackInfo = JsonMapper.ToObject<RankBackData>(str);
+            RankBackData callBackInfo = null;
+            try { callBackInfo = JsonMapper.ToObject<RankBackData>(str); } catch (JsonException) { }
             if (callBackInfo != null)
             {
                 LogMag.Log("__RankingsRequestCallBackHandle,Code" + callBackInfo.code);
@@ -338,7 +340,8 @@ namespace Network {
 
         SubmitRankScoreResule __SubmitScoreCallBackHandle(string str)
         {
-            SubmitRankScoreResule callBackInfo = JsonMapper.ToObject<SubmitRankScoreResule>(str);
+            SubmitRankScoreResule callBackInfo = null;
+            try { callBackInfo = JsonMapper.ToObject<SubmitRankScoreResule>(str); } catch (JsonException) { }
             if (callBackInfo != null)
             {
                 LogMag.Log("__SubmitScoreCallBackHandle,Code" + callBackInfo.code);
@@ -366,7 +369,7 @@ namespace Network {
         void __SubmitBase(int index)
         {
             LogMag.Log("__SubmitBase");
-            if (mono != null && user_Id > 0 && user_name.Length>=1)
+            if (mono != null && user_Id > 0 && !string.IsNullOrEmpty(user_name))
             {
                 string url = m_Path + "/users/improve_user_baseI_info_0";
                 LogMag.Log("开始请求__SubmitBase,地址:" + url);
@@ -425,7 +428,8 @@ namespace Network {
         /// </summary>
         SubmitBaseInfoResule __SubmitBaseCallBackHandle(string str)
         {
-            SubmitBaseInfoResule callBackInfo = JsonMapper.ToObject<SubmitBaseInfoResule>(str);
+            SubmitBaseInfoResule callBackInfo = null;
+            try { callBackInfo = JsonMapper.ToObject<SubmitBaseInfoResule>(str); } catch (JsonException) { }
             if (callBackInfo != null)
             {
                 LogMag.Log("SubmitBaseInfoResule,Code" + callBackInfo.code);
