@@ -162,19 +162,36 @@ public class FrameworkTests : IDisposable
     }
 
     [Fact]
-    public void ABundleThatIsNotThereNeverCallsBackAndStaysMarkedAsLoading()
+    public void ABundleThatIsNotThereIsNotCalledBackNorKeptAndLoadsOnceItIsThereEvenWhenAskedTwice()
     {
-        bool called = false;
+        var got = new List<UnityEngine.Object>();
         string log = Logged(() =>
         {
-            Tools.ABLoadPanelAsync("FwMissing", _ => called = true);
-            Tools.ABLoadAnyAsync<Texture>("FwMissing2", _ => called = true);
+            Tools.ABLoadPanelAsync("FwMissing", got.Add);
+            Tools.ABLoadObjAsync("FwMissing2", got.Add);
             Player.RunFrames(3);
         });
-        Assert.False(called);
+        Assert.Empty(got);
         Assert.Contains("FwMissing is not find", log);
-        Assert.True(Tools.CheckIsLoad(Tools.GetReadPersistentABPath() + "FwMissing2.assetbundle"));
-        Assert.False(Tools.CheckIsLoad("FwMissing2"));
+        Assert.False(Tools.CheckIsLoad(Tools.GetReadPersistentABPath() + "FwMissing2.assetbundle"));
+        Assert.Null(Tools.ABLoadPanel("FwMissing3"));
+        Assert.Null(Tools.ABH.ABLoadTexture("FwMissing4"));
+        Assert.Null(Tools.ABH.ABLoad("FwMissing5", Vector3.zero, Quaternion.identity, null));
+
+        foreach (string name in new[] { "FwMissing", "FwMissing2", "FwMissing3", "FwMissing5" }) Bundle(name, name + " RectTransform\n");
+        Bundle("FwMissing4", picture: new Texture2D(1, 1));
+        Tools.ABLoadPanelAsync("FwMissing", got.Add);
+        Tools.ABLoadObjAsync("FwMissing2", got.Add);
+        Tools.ABLoadObjAsync("FwMissing2", got.Add);   // asked again while the first is on its way
+        Tools.ABLoadAnyAsync<Texture>("Num/FwMissing4", got.Add);
+        Tools.ABLoadAnyAsync<Texture>("Num/FwMissing4", got.Add);
+        Player.RunFrames(2);
+        made.AddRange(got.OfType<GameObject>());
+        Assert.Equal(5, got.Count);
+        Assert.False(Tools.CheckIsLoad(Tools.GetReadPersistentABPath() + "FwMissing2.assetbundle"));
+        GameObject panel = Tools.ABLoadPanel("FwMissing3"), obj = Tools.ABH.ABLoad("FwMissing5", Vector3.zero, Quaternion.identity, null);
+        made.AddRange(new[] { panel, obj });
+        Assert.True(panel != null && obj != null && Tools.ABH.ABLoadTexture("FwMissing4") != null);
     }
 
     [Fact]

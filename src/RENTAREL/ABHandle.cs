@@ -16,8 +16,8 @@ namespace RENTAREL
 
 
         /// <summary>
-        /// Holds full bundle paths, not bare names, while a load is in flight; entries are added
-        /// but never removed here, so a name whose load finished or failed stays marked as loading.
+        /// Holds full bundle paths, not bare names, once for each load in flight; each entry is
+        /// removed when its load finishes or fails.
         /// </summary>
         private List<string> isLoadBundle;
 
@@ -129,9 +129,8 @@ namespace RENTAREL
         private GameObject __ABLoadObj(string str, Vector3 pos, Quaternion rota, Transform parent)
         {
             str = __FromPathGetName(str);
-            // A cache hit needs a non-null entry; a null stored by a failed LoadFromFile leaves
-            // the key present, so the Add in the else branch throws on the next call for that
-            // name.
+            // A failed LoadFromFile is not cached, so the next call for that name tries the file
+            // again.
             if (ABDic.ContainsKey(str) && ABDic[str] != null)
             {
                 // The asset inside the bundle must be named exactly like the bundle file, since
@@ -144,6 +143,7 @@ namespace RENTAREL
                 // ones use GetReadPersistentABPath; both are joined to name + ".assetbundle".
                 string path = MainManager.Instance.GetABReadPersistentPath() + str + ".assetbundle";
                 AssetBundle myLoadedAssetBundle = AssetBundle.LoadFromFile(path);
+                if (myLoadedAssetBundle == null) return null;
                 ABDic.Add(str, myLoadedAssetBundle);
                 return GameObject.Instantiate(myLoadedAssetBundle.LoadAsset<GameObject>(str), pos, rota, parent);
 
@@ -170,23 +170,21 @@ namespace RENTAREL
             else
             {
 
-                // A second request for a path already being fetched is dropped silently; its
-                // callback never runs, even after the first load completes.
-                if (!isLoadBundle.Contains(path))
+                // The path is listed once for each request in flight, so a second request for a
+                // path already being fetched is fetched too and called back as well.
                 {
-                    if (!isLoadBundle.Contains(path))
-                    {
-                        isLoadBundle.Add(path);
-                    }
+                    isLoadBundle.Add(path);
                     Com.GetAssetBundle(path, delegate (AssetBundle myBundle)
                     {
+                        isLoadBundle.Remove(path);
+                        // A bundle cached meanwhile (by the first of two requests, or a sync load)
+                        // is the one used.
+                        if (ABDic.ContainsKey(str)) myBundle = ABDic[str];
                         // If the bundle or its mainAsset is missing the callback is never invoked,
                         // so callers must not wait on it.
                         if (myBundle != null && myBundle.mainAsset != null)
                         {
-                            // Add throws if a sync load cached the same name while this request
-                            // was pending.
-                            ABDic.Add(str, myBundle);
+                            ABDic[str] = myBundle;
                             GameObject obj = GameObject.Instantiate(myBundle.mainAsset, pos, rota, parent) as GameObject;
                             if (callback != null)
                             {
@@ -216,17 +214,15 @@ namespace RENTAREL
             }
             else
             {
-                if (!isLoadBundle.Contains(path))
                 {
-                    if (!isLoadBundle.Contains(path))
-                    {
-                        isLoadBundle.Add(path);
-                    }
+                    isLoadBundle.Add(path);
                     Com.GetAssetBundle(path, delegate (AssetBundle myBundle)
                     {
+                        isLoadBundle.Remove(path);
+                        if (ABDic.ContainsKey(str)) myBundle = ABDic[str];
                         if (myBundle != null && myBundle.mainAsset != null)
                         {
-                            ABDic.Add(str, myBundle);
+                            ABDic[str] = myBundle;
                             T obj = myBundle.mainAsset as T;
                             if (callback != null)
                             {
@@ -254,6 +250,7 @@ namespace RENTAREL
             {
                 string path = MainManager.Instance.GetABReadPersistentPath() + str + ".assetbundle";
                 AssetBundle myLoadedAssetBundle = AssetBundle.LoadFromFile(path);
+                if (myLoadedAssetBundle == null) return null;
                 ABDic.Add(str, myLoadedAssetBundle);
                 return GameObject.Instantiate(myLoadedAssetBundle.LoadAsset<T>(str));
 
@@ -292,18 +289,16 @@ namespace RENTAREL
             else
             {
 
-                if (!isLoadBundle.Contains(PathURL))
                 {
-                    if (!isLoadBundle.Contains(PathURL))
-                    {
-                        isLoadBundle.Add(PathURL);
-                    }
+                    isLoadBundle.Add(PathURL);
                     Com.GetAssetBundle(PathURL, delegate (AssetBundle myBundle)
                     {
+                        isLoadBundle.Remove(PathURL);
+                        if (ABDic.ContainsKey(str)) myBundle = ABDic[str];
                         if (myBundle != null && myBundle.mainAsset != null)
                         {
                             GameObject CurUIObject = null;
-                            ABDic.Add(str, myBundle);
+                            ABDic[str] = myBundle;
                             CurUIObject = GameObject.Instantiate(myBundle.mainAsset, Vector3.zero, new Quaternion(), Com.m_tranCanvas) as GameObject;
                             switch (level)
                             {
@@ -349,6 +344,7 @@ namespace RENTAREL
                 string path = MainManager.Instance.GetABReadPersistentPath() + str + ".assetbundle";
                 Debug.Log("加载地址:" +path);
                 AssetBundle myLoadedAssetBundle = AssetBundle.LoadFromFile(path);
+                if (myLoadedAssetBundle == null) return null;
                 ABDic.Add(str, myLoadedAssetBundle);
                  CurUIObject = GameObject.Instantiate(myLoadedAssetBundle.LoadAsset<GameObject>(str), Vector3.zero, new Quaternion(), Com.m_tranCanvas);
 
