@@ -36,6 +36,40 @@ public class BootTests
     }
 
     [Fact]
+    public void ACopyOrDownloadThatFailsIsNotRecordedAsDoneSoItIsDoneAgain()
+    {
+        // A program whose StreamingAssets lost bundle "5": the copy is not reported done and no version is recorded.
+        string program = Path.Combine(Path.GetTempPath(), "game-program-" + Guid.NewGuid().ToString("N"));
+        foreach (string file in Directory.GetFiles(AppContext.BaseDirectory, "*", SearchOption.AllDirectories))
+        {
+            string to = Path.Combine(program, Path.GetRelativePath(AppContext.BaseDirectory, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(to));
+            File.Copy(file, to);
+        }
+        string lost = Path.Combine(program, "StreamingAssets/Android/5.assetbundle");
+        File.Move(lost, lost + ".kept");
+        var run = new GameRun { Program = program };
+        run.Run("click btnStart\nwait 1\nshow", scene: null);
+        Assert.DoesNotContain(Menu, run.Output);
+        Assert.False(File.Exists(Persisted(run, "Version.txt")));
+        File.Move(lost + ".kept", lost);
+        run.Run("click btnStart\nwait 1\nshow", scene: null);
+        Assert.Contains(Menu, run.LastScreen);
+        Assert.True(File.Exists(Persisted(run, "5.assetbundle")));
+        Directory.Delete(program, true);
+
+        // A server whose changed bundle cannot be downloaded: its tables are not saved, so the update is offered again.
+        string server = Path.Combine(Path.GetTempPath(), "game-server-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(server);
+        foreach (string table in new[] { "Version.txt", "ResInfoJson.txt" })
+            File.Copy(Path.Combine(new Uri(Server).LocalPath, table), Path.Combine(server, table));
+        run = new GameRun();
+        run.Run("click btnHotFix\nwait 1\nclick btnDownload\nwait 1\nshow", scene: null, ("HOTFIX_URL", new Uri(server + "/").AbsoluteUri));
+        Assert.Contains(Menu, run.LastScreen);
+        Assert.Contains("\"Version\":1", File.ReadAllText(Persisted(run, "Version.txt")));
+    }
+
+    [Fact]
     public void AServerThatIsNotNewerGoesStraightToTheMenuAndACurrentVersionCopiesNothing()
     {
         var run = new GameRun();

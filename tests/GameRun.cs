@@ -14,6 +14,8 @@ public sealed class GameRun
 
     public string Persistent { get; }
     public string Output { get; private set; }
+    /// <summary>The folder the example program is run from (its StreamingAssets and Resources beside it).</summary>
+    public string Program { get; set; } = AppContext.BaseDirectory;
 
     public GameRun()
     {
@@ -35,9 +37,9 @@ public sealed class GameRun
         var psi = new ProcessStartInfo("dotnet")
         {
             RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
-            WorkingDirectory = AppContext.BaseDirectory,
+            WorkingDirectory = Program,
         };
-        psi.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Example.dll"));
+        psi.ArgumentList.Add(Path.Combine(Program, "Example.dll"));
         if (scene != null) psi.ArgumentList.Add(scene);
         psi.Environment["PERSISTENT_DATA_PATH"] = Persistent;
         foreach (var (name, value) in env) psi.Environment[name] = value;

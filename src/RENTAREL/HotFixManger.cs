@@ -231,9 +231,12 @@ namespace RENTAREL
 
         private void __DownloadResResult(bool bo)
         {
-            //下载双表
+            //下载双表（有资源下载失败则不下载，下次仍需热更）
             //注意顺序
-            __DownloadList();
+            if (bo)
+                __DownloadList();
+            else
+                __HotFixComplete();
         }
 
         #endregion
@@ -403,6 +406,8 @@ namespace RENTAREL
                                 else
                                 {
                                     Debug.Log("已有资料列表,出现重名资料:" + list[i].Name);
+                                    if (callback != null)
+                                        callback(false);
                                     return;
                                 }
                             }
@@ -471,7 +476,7 @@ namespace RENTAREL
                     if (intComplete == intNeedLoad)
                     {
                         if (callback != null)
-                            callback(true);
+                            callback(intCopyError == 0);
                         if (intCopyError > 0)
                         {
                             Debug.Log("三、****拷贝资源错误:" + intCopyError);
@@ -745,7 +750,7 @@ namespace RENTAREL
                         {
                             if (callback != null)
                             {
-                                callback(true);
+                                callback(intDownloadError == 0);
                             }
                             if (intDownloadError > 0)
                             {
