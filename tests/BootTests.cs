@@ -1,5 +1,9 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
 using Xunit;
 
 // G1 (issue 6): the boot scene copies the bundles and tables, checks the hot-update server and goes on to the menu.
@@ -67,6 +71,36 @@ public class BootTests
         run.Run("click btnHotFix\nwait 1\nclick btnDownload\nwait 1\nshow", scene: null, ("HOTFIX_URL", new Uri(server + "/").AbsoluteUri));
         Assert.Contains(Menu, run.LastScreen);
         Assert.Contains("\"Version\":1", File.ReadAllText(Persisted(run, "Version.txt")));
+    }
+
+    [Fact]
+    public void AnErrorPageFromTheServerIsAnErrorAndNotItsVersionTable()
+    {
+        var free = new TcpListener(IPAddress.Loopback, 0);
+        free.Start();
+        int port = ((IPEndPoint)free.LocalEndpoint).Port;
+        free.Stop();
+        using var server = new HttpListener();
+        server.Prefixes.Add($"http://127.0.0.1:{port}/");
+        server.Start();
+        Task.Run(async () =>
+        {
+            try
+            {
+                while (true)
+                {
+                    var context = await server.GetContextAsync();
+                    context.Response.StatusCode = 404;
+                    context.Response.OutputStream.Write(Encoding.UTF8.GetBytes("{\"code\":404,\"message\":\"Not Found\"}"));
+                    context.Response.Close();
+                }
+            }
+            catch (Exception) { }   // the listener is closed
+        });
+        var run = new GameRun();
+        run.Run("click btnHotFix\nwait 1\nshow", scene: null, ("HOTFIX_URL", $"http://127.0.0.1:{port}/"));
+        Assert.Contains("第四步,结果为False", run.Output);
+        Assert.Contains(Menu, run.LastScreen);
     }
 
     [Fact]

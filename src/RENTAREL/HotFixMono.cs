@@ -102,7 +102,7 @@ namespace RENTAREL
             {
                 yield return www.Send();
                 // Show results as text
-                if (www.isNetworkError == true)
+                if (www.isNetworkError == true || www.isHttpError == true)
                 {
                     Debug.Log(www.error);
                     if (callback != null)
@@ -145,6 +145,7 @@ namespace RENTAREL
                     callback(ww.bytes, Name);
                 }
             }
+            ww.Dispose();
         }
     }
 }
