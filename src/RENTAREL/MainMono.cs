@@ -250,8 +250,8 @@ namespace RENTAREL
 
         /// <summary>
         /// Texture2D.LoadImage resizes the texture to the picture's own dimensions, so size only
-        /// sets the initial allocation. On a network error only a log is written, and the image
-        /// keeps its texture.
+        /// sets the initial allocation. On a network or HTTP error only a log is written, and the
+        /// image keeps its texture.
         /// </summary>
         private IEnumerator GetText(string pathf, Vector2 size, RawImage raw)
         {
@@ -260,7 +260,7 @@ namespace RENTAREL
                 // 发送请求并等待响应
                 yield return www.Send();
 
-                if (www.isNetworkError)
+                if (www.isNetworkError || www.isHttpError)
                 {
                     LogMag.Log(www.error);
                 }
@@ -301,14 +301,20 @@ namespace RENTAREL
         }
         /// <summary>
         /// The button must carry an Image component. It is shown only after its sprite, pivoted at
-        /// the centre and sized natively, is in place.
+        /// the centre and sized natively, is in place; a failed download leaves it as it is.
         /// </summary>
         private IEnumerator CheckSDKButtonCoroutine(Button button, string url)
         {
             WWW targetFile = new WWW(url);
             yield return new WaitUntil(() => targetFile.isDone);
+            if (!string.IsNullOrEmpty(targetFile.error))
+            {
+                targetFile.Dispose();
+                yield break;
+            }
             Texture2D texture = targetFile.texture;
             Sprite sprite = Sprite.Create(targetFile.texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
+            targetFile.Dispose();
             var but = button.GetComponent<Image>();
             but.sprite = sprite;
             but.SetNativeSize();
@@ -356,6 +362,7 @@ namespace RENTAREL
 
                 }
             }
+            bundle.Dispose();
 
         }
 
