@@ -158,7 +158,7 @@ public class SceneComponentsTests : IDisposable
     }
 
     [Fact]
-    public void CameraHandle_NearMoveSnapsFarMoveAnimatesFieldOfViewArrivesAndAMandatoryMoveStopsTheAnimation()
+    public void CameraHandle_NearMoveSnapsFarMoveAnimatesFieldOfViewArrivesAndAMandatoryMoveTurnOrResetStopsTheAnimation()
     {
         Camera cam = Camera.main;
         if (cam == null)
@@ -200,6 +200,21 @@ public class SceneComponentsTests : IDisposable
             handle.SetCameraPos(new Vector3(5, 5, 15));               // and animated moves are taken again
             Player.RunSeconds(0.25f);
             Near(new Vector3(5, 5, 15), t.position);
+
+            handle.AnimSetToPos(new Vector3(5, 5, 25), 0.2f, new Vector3(0, 90, 0));
+            Player.RunSeconds(0.05f);
+            handle.SetMandatoryCameraRota(new Vector3(10, 0, 0));   // the turn of the move stops too
+            Player.RunSeconds(0.25f);
+            Near(Quaternion.Euler(10, 0, 0) * Vector3.forward, t.forward);
+
+            handle.SetCameraPos(new Vector3(5, 5, 35));
+            Player.RunSeconds(0.05f);
+            handle.SetDefault();                                      // stops the move as well
+            Player.RunSeconds(0.25f);
+            Near(new Vector3(0, 0, -10), t.position);
+            handle.SetCameraPos(new Vector3(0, 0, -4));
+            Player.RunSeconds(0.25f);
+            Near(new Vector3(0, 0, -4), t.position);
         }
         finally
         {

@@ -24,6 +24,8 @@ namespace RENTAREL
 
         private Tweener tweener;
 
+        private Tweener rotaTweener;
+
         public void SetDefault()
         {
             __SetDefault();
@@ -123,11 +125,12 @@ namespace RENTAREL
 
         private void __SetMandatoryCamera(Vector3 pos)
         {
-            // Pausing and dropping the tween stops its OnComplete from firing later, so the
+            // Killing the move and rotation tweens stops the move's OnComplete from firing later, so the
             // callback is skipped and the flag is reset by hand below.
             if (tweener != null)
             {
-                tweener.Pause();
+                tweener.Kill();
+                rotaTweener.Kill();
                 tweener = null;
             }
             m_isMoveing = false;
@@ -138,7 +141,8 @@ namespace RENTAREL
         {
             if (tweener != null)
             {
-                tweener.Pause();
+                tweener.Kill();
+                rotaTweener.Kill();
                 tweener = null;
             }
             m_isMoveing = false;
@@ -149,7 +153,8 @@ namespace RENTAREL
         {
             if (tweener != null)
             {
-                tweener.Pause();
+                tweener.Kill();
+                rotaTweener.Kill();
                 tweener = null;
             }
             m_isMoveing = false;
@@ -160,8 +165,15 @@ namespace RENTAREL
 
         private void __SetDefault()
         {
-            // Resets position and rotation directly without touching a running tween, which can
+            // Resets position and rotation directly, killing a running move first so it cannot
             // keep moving the camera afterwards.
+            if (tweener != null)
+            {
+                tweener.Kill();
+                rotaTweener.Kill();
+                tweener = null;
+            }
+            m_isMoveing = false;
             m_camMain.transform.position = new Vector3(0, 0, -10);
             m_camMain.transform.rotation = Quaternion.Euler(Vector3.zero);
         }
@@ -189,8 +201,7 @@ namespace RENTAREL
 
         /// <summary>
         /// Ignored entirely while a move is running, so a second animated call neither queues nor
-        /// retargets. Only the position tween is kept; the rotation tween cannot be paused by the
-        /// Mandatory setters.
+        /// retargets. Both tweens are kept, so the Mandatory setters and SetDefault can kill them.
         /// </summary>
         private void DoTweenMove(Vector3 pos, Vector3 rota, float time, System.Action callback = null)
         {
@@ -210,7 +221,7 @@ namespace RENTAREL
                 });
                 // Rotation always tweens too; the overload without a rotation passes Vector3.zero,
                 // so the camera swings back to Euler (0,0,0).
-                m_camMain.transform.DORotate(rota, time);
+                rotaTweener = m_camMain.transform.DORotate(rota, time);
 
 
 

@@ -1,4 +1,4 @@
-// Stands in for DOTween (DG.Tweening): the tweens the game starts (DOMove, DOMoveY, DOLocalMoveY, DORotate, DOTween.To), moved linearly each frame.
+// Stands in for DOTween (DG.Tweening): the tweens the game starts (DOMove, DOMoveY, DOLocalMoveY, DORotate, DOTween.To), moved linearly each frame until done or killed.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -15,7 +15,7 @@ namespace DG.Tweening
         internal float duration;
         internal float elapsed;
         internal bool isIndependentUpdate;
-        internal bool isPaused;
+        internal bool isKilled;
         internal bool isStarted;
         internal TweenCallback onComplete;
         internal Action startup;        // reads the start value when the tween first steps
@@ -28,7 +28,7 @@ namespace DG.Tweening
 
     public static class DOTween
     {
-        private static readonly List<Tween> tweens = new List<Tween>();
+        internal static readonly List<Tween> tweens = new List<Tween>();
 
         public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
         {
@@ -58,7 +58,7 @@ namespace DG.Tweening
                     tweens.Remove(t);
                     continue;
                 }
-                if (t.isPaused) continue;
+                if (t.isKilled) continue;
                 if (!t.isStarted)
                 {
                     t.isStarted = true;
@@ -146,10 +146,11 @@ namespace DG.Tweening
 
     public static class TweenExtensions
     {
-        public static T Pause<T>(this T t) where T : Tween
+        /// <summary>Ends the tween at once, without its OnComplete; a killed tween is never stepped again.</summary>
+        public static void Kill(this Tween t)
         {
-            t.isPaused = true;
-            return t;
+            t.isKilled = true;
+            DOTween.tweens.Remove(t);
         }
     }
 }
