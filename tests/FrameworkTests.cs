@@ -306,7 +306,7 @@ public class FrameworkTests : IDisposable
     }
 
     [Fact]
-    public void F8_DelaysFireOnTimeUnscaledOnesRunThroughAPauseAndRemovedOnesNever()
+    public void F8_DelaysFireOnTimeUnscaledOnesRunThroughAPauseAndRemovedOnesNever_EvenFromACallback()
     {
         var fired = new List<string>();
         Tools.DelayCall(0.3f, () => fired.Add("scaled"));
@@ -326,6 +326,16 @@ public class FrameworkTests : IDisposable
         Tools.RemoveAllDelay();
         Player.RunSeconds(0.2f);
         Assert.Equal(2, fired.Count);
+
+        // A callback may cancel an earlier timer, or clear them all and start anew: the others fire, each once.
+        fired.Clear();
+        strDelay early = Tools.DelayCall(1, () => fired.Add("cancelled"));
+        Tools.DelayCall(0.1f, () => { fired.Add("canceller"); Tools.RemoveDelay(early); });
+        Tools.DelayCall(0.1f, () => fired.Add("next"));
+        Player.RunSeconds(0.2f);
+        Tools.DelayCall(0.1f, () => { Tools.RemoveAllDelay(); Tools.DelayCall(0.1f, () => fired.Add("anew")); });
+        Player.RunSeconds(0.3f);
+        Assert.Equal(new[] { "canceller", "next", "anew" }, fired);
     }
 
     [Fact]

@@ -16,12 +16,12 @@ namespace RENTAREL
         /// </summary>
         private List<strDelay> m_listUnScale;
         /// <summary>
-        /// Indexes of fired timers, collected during the pass and removed afterwards so the
-        /// iteration indexes stay valid.
+        /// Fired timers, collected during the pass and removed afterwards by reference, so the
+        /// iteration indexes stay valid and a callback may cancel timers or clear the lists.
         /// </summary>
-        private List<int> m_listDelete;
+        private List<strDelay> m_listDelete;
 
-        private List<int> m_listDeleteUnScale;
+        private List<strDelay> m_listDeleteUnScale;
 
         public DelayHandle()
         {
@@ -85,17 +85,18 @@ namespace RENTAREL
                     // below zero.
                     if (m_list[i].delayTime <= 0 && m_list[i].callback != null)
                     {
+                        strDelay data = m_list[i];
                         // A callback that adds a timer appends to the list being walked; the new
                         // entry is ticked in this same frame since Count is re-read each pass.
-                        m_list[i].callback();
-                        // Nulling the slot keeps it from firing twice before the deferred RemoveAt
-                        // runs.
-                        m_list[i] = null;
+                        data.callback();
+                        // Clearing the callback keeps it from firing twice before the deferred
+                        // Remove runs.
+                        data.callback = null;
                         if (m_listDelete == null)
                         {
-                            m_listDelete = new List<int>();
+                            m_listDelete = new List<strDelay>();
                         }
-                        m_listDelete.Add(i);
+                        m_listDelete.Add(data);
 
 
                     }
@@ -109,24 +110,25 @@ namespace RENTAREL
                     m_listUnScale[i].delayTime -= Time.unscaledDeltaTime;
                     if (m_listUnScale[i].delayTime <= 0 && m_listUnScale[i].callback != null)
                     {
-                        m_listUnScale[i].callback();
-                        m_listUnScale[i] = null;
+                        strDelay data = m_listUnScale[i];
+                        data.callback();
+                        data.callback = null;
                         if (m_listDeleteUnScale == null)
                         {
-                            m_listDeleteUnScale = new List<int>();
+                            m_listDeleteUnScale = new List<strDelay>();
                         }
-                        m_listDeleteUnScale.Add(i);
+                        m_listDeleteUnScale.Add(data);
 
                     }
                 }
             }
             if (m_listDelete != null)
             {
-                // Removes from the highest recorded index down so earlier removals do not shift
-                // the later ones; indices are added in ascending order.
+                // Removes each fired timer wherever the callbacks have left it; one that a
+                // callback already removed, or cleared with the list, is simply not found.
                 for (int j = m_listDelete.Count - 1; j >= 0; j--)
                 {
-                    m_list.RemoveAt(m_listDelete[j]);
+                    m_list.Remove(m_listDelete[j]);
                     if (j == 0)
                     {
                         m_listDelete = null;
@@ -138,7 +140,7 @@ namespace RENTAREL
 
                 for (int j = m_listDeleteUnScale.Count - 1; j >= 0; j--)
                 {
-                    m_listUnScale.RemoveAt(m_listDeleteUnScale[j]);
+                    m_listUnScale.Remove(m_listDeleteUnScale[j]);
                     if (j == 0)
                     {
                         m_listDeleteUnScale = null;
@@ -152,8 +154,8 @@ namespace RENTAREL
         {
             m_list = new List<strDelay>();
             m_listUnScale = new List<strDelay>();
-            m_listDelete = new List<int>();
-            m_listDeleteUnScale = new List<int>();
+            m_listDelete = new List<strDelay>();
+            m_listDeleteUnScale = new List<strDelay>();
 
         }
 
@@ -219,8 +221,6 @@ namespace RENTAREL
                 string str = "";
                 for (int i = 0; i < m_list.Count; i++)
                 {
-                    // Fired timers are nulled until end of frame, so calling this from inside a
-                    // callback can hit a null entry.
                     str += "   当前索引:" + i + "  前名:" + m_list[i].name + "   时间:" + m_list[i].delayTime;
                 }
                 LogMag.Log("总长度:" + m_list.Count + "延迟日志:" + str);
