@@ -350,11 +350,15 @@ public class BattleRulesTests : IDisposable
 
         Assert.True(Main.GetSoldierHP(Soldier(root.Find("deathArea").position, 2)) <= 0);
         int score = Main.GetSocre();
+        var before = enemies.Keys.ToList();
         Main.CreateEnemy(new Vector3(45, 0, 20), Quaternion.Euler(0, 180, 0), GameObject.Find("EnemyParent").transform, 1);
+        var foe = enemies.Keys.Except(before).Single();
         var soldier = Soldier(new Vector3(45, 0, 18), 3);   // running into it: a clash costs each side 1 hp
         Assert.Equal(2, Main.GetSoldierHP(soldier));
         Player.RunSeconds(0.35f);
         Assert.Equal(score + 1, Main.GetSocre());
+        for (int i = 0; i < 100 && !foe.activeSelf; i++) Main.CreateEnemy(new Vector3(500, 0, 0), Quaternion.identity, GameObject.Find("EnemyParent").transform, 1);
+        Assert.Equal(1, foe.GetComponent<Rigidbody>().mass);   // the fallen one, reused, is no longer pinned by its death mass
 
         Transform barracks1 = root.Find("barracksWall/barracks1"), barracks2 = root.Find("barracksWall/barracks2");
         Soldier(barracks1.position, 6);   // 8 - 6 = 2, under 30%: the rubble shows

@@ -63,6 +63,7 @@ namespace RENTAREL
             isCanMove = true;
             m_animator.speed = 1;
             // Reset here so a recycled enemy loses the huge mass and drag it got when it died.
+            m_rigidbody.mass = 1;
             m_rigidbody.drag = 10;
         }
         void __ReduceHp(int hp)
@@ -138,8 +139,8 @@ namespace RENTAREL
         void __BingFeng()
         {
             isCanMove = false;
-            // Overwrites the handle, so if it is frozen again within 5 s the earlier timer is lost
-            // and can't be cancelled.
+            // Frozen again within 5 s, the earlier timer is cancelled, so the 5 s start anew.
+            ToolsManager.Instance.RemoveDelay(str);
             str = ToolsManager.Instance.DelayCall(5, () => { isCanMove = true; });
         }
 
