@@ -258,6 +258,7 @@ public class FrameworkTests : IDisposable
         Vector3 V(float x, float y) => new Vector3(x, y, 0);
         Assert.Equal(V(1, 1), Tools.GetIntersectionXY(V(0, 0), V(2, 2), V(0, 2), V(2, 0)));
         Assert.Equal(V(1, 0), Tools.GetIntersectionXY(V(1, -1), V(1, 1), V(0, 0), V(2, 0)));       // a vertical one
+        Assert.Equal(V(5.25f, 1), Tools.GetIntersectionXY(V(0, 1), V(10, 1), V(0, -2), V(7, 2)));  // a level one, crossed by a slope
         Assert.Equal(Vector3.zero, Tools.GetIntersectionXY(V(0, 0), V(0.5f, 0.5f), V(0, 2), V(2, 0)));   // short of it
         Assert.Equal(Vector3.zero, Tools.GetIntersectionXY(V(0, 0), V(2, 0), V(0, 1), V(2, 1)));    // parallel
         Assert.Equal(new Vector3(1, 0, 1), Tools.GetIntersectionXZ(new Vector3(0, 5, 0), new Vector3(2, 5, 2), new Vector3(0, 5, 2), new Vector3(2, 5, 0)));

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -119,7 +120,7 @@ namespace RENTAREL
         public Vector3 GetSectorPoint(Vector3 pos, float m_Radius, int angleMin, int angleMax)
         {
             // The radius is drawn from 20 to m_Radius, which keeps points at least 20 units out
-            // when m_Radius is above 20.
+            // when m_Radius is above 20; a smaller m_Radius puts them at m_Radius.
             return __GetSectorPoint(pos, m_Radius, angleMin, angleMax);
         }
 
@@ -147,9 +148,8 @@ namespace RENTAREL
         /// <returns></returns>
         private Vector3 __GetCirclePoint(Vector3 pos, float m_Radius)
         {
-            // The angle starts at 0.2 radians, not 0, so a wedge from 0 to 0.2 radians never
-            // receives points.
-            float angle = (float)__GetRandomValue(0.2f, Mathf.PI * 2);
+            // The angle covers the whole turn, 0 to 2π radians.
+            float angle = (float)__GetRandomValue(0, Mathf.PI * 2);
             // Values are in the X/Z plane with Y left at 0 before pos is added, so the result
             // keeps pos.y.
             m_Radius = UnityEngine.Random.Range(0f, m_Radius);
@@ -177,7 +177,7 @@ namespace RENTAREL
             // Angles are in degrees and converted here; for 0..90 the result lies between 0 and
             // π/2 radians.
             float angle = (float)random.NextDouble() * (angleMax * Mathf.Deg2Rad - angleMin * Mathf.Deg2Rad) + angleMin * Mathf.Deg2Rad;
-            m_Radius = UnityEngine.Random.Range(20f, m_Radius);
+            m_Radius = UnityEngine.Random.Range(Mathf.Min(20f, m_Radius), m_Radius);
             float x = m_Radius * Mathf.Cos(angle);
             float z = m_Radius * Mathf.Sin(angle);
             Vector3 point = new Vector3(x, 0, z);
@@ -239,9 +239,9 @@ namespace RENTAREL
                 float kCD = (ldy - lcy) / (ldx - lcx);
                 float bCD = -kCD * lcx + lcy;
                 // Both lines are in y = kx + b form; with kAB = 1, bAB = 0, kCD = -1, bCD = 2, x
-                // is 1 and y is 1.
+                // is 1 and y is 1. A horizontal AB keeps its own y, which rounding in kCD could miss.
                 x = (bAB - bCD) / (kCD - kAB);
-                y = bCD + kCD * x;
+                y = lay == lby ? lay : bCD + kCD * x;
             }
             // The crossing of the infinite lines counts only when it falls within both segments'
             // bounding boxes.
@@ -322,9 +322,9 @@ namespace RENTAREL
         private float __Str2Float(string str)
         {
             float value = 0;
-            // float.TryParse follows the current culture, so the decimal separator depends on
+            // Parsed with the invariant culture, so the decimal separator is a dot whatever the
             // device locale.
-            float.TryParse(str, out value);
+            float.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value);
             return value;
         }
         /// <summary>
