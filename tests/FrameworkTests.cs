@@ -275,6 +275,7 @@ public class FrameworkTests : IDisposable
         Vector3 V(float x, float y) => new Vector3(x, y, 0);
         Assert.Equal(V(1, 1), Tools.GetIntersectionXY(V(0, 0), V(2, 2), V(0, 2), V(2, 0)));
         Assert.Equal(V(1, 0), Tools.GetIntersectionXY(V(1, -1), V(1, 1), V(0, 0), V(2, 0)));       // a vertical one
+        Assert.Equal(V(5.25f, 1), Tools.GetIntersectionXY(V(0, 1), V(10, 1), V(0, -2), V(7, 2)));  // a level one, crossed by a slope
         Assert.Equal(Vector3.zero, Tools.GetIntersectionXY(V(0, 0), V(0.5f, 0.5f), V(0, 2), V(2, 0)));   // short of it
         Assert.Equal(Vector3.zero, Tools.GetIntersectionXY(V(0, 0), V(2, 0), V(0, 1), V(2, 1)));    // parallel
         Assert.Equal(new Vector3(1, 0, 1), Tools.GetIntersectionXZ(new Vector3(0, 5, 0), new Vector3(2, 5, 2), new Vector3(0, 5, 2), new Vector3(2, 5, 0)));
@@ -323,7 +324,7 @@ public class FrameworkTests : IDisposable
     }
 
     [Fact]
-    public void F8_DelaysFireOnTimeUnscaledOnesRunThroughAPauseAndRemovedOnesNever()
+    public void F8_DelaysFireOnTimeUnscaledOnesRunThroughAPauseAndRemovedOnesNever_EvenFromACallback()
     {
         var fired = new List<string>();
         Tools.DelayCall(0.3f, () => fired.Add("scaled"));
@@ -343,6 +344,16 @@ public class FrameworkTests : IDisposable
         Tools.RemoveAllDelay();
         Player.RunSeconds(0.2f);
         Assert.Equal(2, fired.Count);
+
+        // A callback may cancel an earlier timer, or clear them all and start anew: the others fire, each once.
+        fired.Clear();
+        strDelay early = Tools.DelayCall(1, () => fired.Add("cancelled"));
+        Tools.DelayCall(0.1f, () => { fired.Add("canceller"); Tools.RemoveDelay(early); });
+        Tools.DelayCall(0.1f, () => fired.Add("next"));
+        Player.RunSeconds(0.2f);
+        Tools.DelayCall(0.1f, () => { Tools.RemoveAllDelay(); Tools.DelayCall(0.1f, () => fired.Add("anew")); });
+        Player.RunSeconds(0.3f);
+        Assert.Equal(new[] { "canceller", "next", "anew" }, fired);
     }
 
     [Fact]
