@@ -129,7 +129,7 @@ namespace RENTAREL
             canvasScaler = Com.m_tranCanvas.GetComponent<CanvasScaler>();
             // Scales the screen to the reference height; with reference height 1334 on a 2668x1334
             // screen, factor is 0.5 and the panel is 1334 wide.
-            float factor = ((float)canvasScaler.referenceResolution.y) / Screen.height;
+            float factor = canvasScaler.referenceResolution.y / Screen.height;
             PanelReferenceResolution = new Vector2(factor * Screen.width, canvasScaler.referenceResolution.y);
 
         }
@@ -156,8 +156,7 @@ namespace RENTAREL
             float x = m_Radius * Mathf.Cos(angle);
             float z = m_Radius * Mathf.Sin(angle);
             Vector3 point = new Vector3(x, 0, z);
-            Vector3 p = point + pos;
-            return p;
+            return point + pos;
         }
 
         double __GetRandomValue(double min, double max)
@@ -181,8 +180,7 @@ namespace RENTAREL
             float x = m_Radius * Mathf.Cos(angle);
             float z = m_Radius * Mathf.Sin(angle);
             Vector3 point = new Vector3(x, 0, z);
-            Vector3 p = point + pos;
-            return p;
+            return point + pos;
         }
         /// <summary>
         /// 判断线段相交
@@ -274,13 +272,13 @@ namespace RENTAREL
         /// <param name="angle"></param>
         /// <param name="v2"></param>
         /// <returns></returns>
-        private Vector3 __RotaFormCenter(float angle, Vector2 v2)
+        private Vector2 __RotaFormCenter(float angle, Vector2 v2)
         {
             // The angle is in degrees, and positive values rotate counter-clockwise about the
             // origin, not about the point itself.
-            float angle1 = angle * Mathf.Deg2Rad;
-            float x = Mathf.Cos(angle1) * v2.x - Mathf.Sin(angle1) * v2.y;
-            float y = Mathf.Cos(angle1) * v2.y + Mathf.Sin(angle1) * v2.x;
+            float radian = angle * Mathf.Deg2Rad;
+            float x = Mathf.Cos(radian) * v2.x - Mathf.Sin(radian) * v2.y;
+            float y = Mathf.Cos(radian) * v2.y + Mathf.Sin(radian) * v2.x;
 
             return new Vector2(x, y);
         }
@@ -295,10 +293,9 @@ namespace RENTAREL
             Vector2 v2 = __RotaFormCenter(angle, new Vector2(v3.x, v3.z));
             return new Vector3(v2.x, v3.y, v2.y);
         }
-        private Vector2 __RotaFormCenterXY(float angle, Vector2 _v2)
+        private Vector2 __RotaFormCenterXY(float angle, Vector2 v2)
         {
-            Vector2 v2 = __RotaFormCenter(angle, new Vector2(_v2.x, _v2.y));
-            return new Vector2(v2.x, v2.y);
+            return __RotaFormCenter(angle, v2);
         }
         private Vector2 __Pos3D2Panel(Vector3 pos3d)
         {
@@ -307,9 +304,9 @@ namespace RENTAREL
             Vector3 point = Camera.main.WorldToViewportPoint(pos3d);
             // The height is fixed at 2248 and the width follows the screen aspect. On 1080x2248,
             // the width is 2248 / 2248 * 1080, which is 1080.
-            float matchWidth = 2248f;
-            float matchHeight = 2248f / Screen.height * Screen.width;
-            return new Vector2((point.x - 0.5f) * matchHeight, (point.y - 0.5f) * matchWidth);
+            float matchHeight = 2248f;
+            float matchWidth = 2248f / Screen.height * Screen.width;
+            return new Vector2((point.x - 0.5f) * matchWidth, (point.y - 0.5f) * matchHeight);
         }
         private int __Str2Int(string str)
         {
