@@ -54,8 +54,7 @@ namespace RENTAREL
         /// </summary>
         public static int GetPoolMaxCoin(int lv)
         {
-            int num = 0;
-            num = 50 + (lv - 1) * 50;
+            int num = 50 + (lv - 1) * 50;
             if(lv == 0)
             {
                 num = 10;

@@ -246,9 +246,7 @@ namespace RENTAREL
                 return 2;
             }
 
-            int num = 0;
-            num = (int)Mathf.Min(10 + (level - 2) * 2 * 2, 50);
-            return num;
+            return Mathf.Min(10 + (level - 2) * 2 * 2, 50);
         }
 
         public static int CountTime(int level)
@@ -262,9 +260,8 @@ namespace RENTAREL
 
             // x is half the target, and the time is x*(5+x/10), truncated. Level 5: target 22, x
             // 11, 11*6.1 = 67. At the cap the target is 50, x is 25, and the time is 187.
-            int x = (int)(Mathf.Min(CountTarget(level) / 2f, 50));
-            int num = (int)(x * (5 + x * 0.1f));
-            return num;
+            int x = (int)Mathf.Min(CountTarget(level) / 2f, 50);
+            return (int)(x * (5 + x * 0.1f));
         }
     }
 }
