@@ -150,7 +150,6 @@ namespace RENTAREL
             {
                 return;
             }
-            string bgSoundSwitch = PlayerPrefs.GetString("BGSoundSwitch");
             // With music volume 0, the index is not recorded, so the same request made after
             // volume is raised still starts the track.
             if(this.gameData.yinYueValue == 0)
@@ -176,7 +175,6 @@ namespace RENTAREL
                 return;
             }
 
-            string fMouseSwitch = PlayerPrefs.GetString("FMouseSwitch");
             // With effect volume 0, the request is dropped before any slot is claimed.
             if(this.gameData.yinXiaoValue == 0)
             {
@@ -197,19 +195,19 @@ namespace RENTAREL
 
             // Takes the first idle slot. If every slot is busy or null, the effect is dropped:
             // with 3 slots all playing, a fourth call does nothing.
-            for (int index2 = 0; index2 < this.m_listAudioNew.Count; index2++)
+            for (int slot = 0; slot < this.m_listAudioNew.Count; slot++)
             {
-                if(this.m_listAudioNew[index2] != null)
+                if(this.m_listAudioNew[slot] != null)
                 {
-                    if(!this.m_listAudioNew[index2].isPlaying)
+                    if(!this.m_listAudioNew[slot].isPlaying)
                     {
                         // Recorded so StopIndex can find the slot playing this effect.
-                        this.m_listCurIndex[index2] = index;
+                        this.m_listCurIndex[slot] = index;
 
-                        this.m_listAudioNew[index2].Stop();
-                        this.m_listAudioNew[index2].loop = loop;
-                        this.m_listAudioNew[index2].clip = this.__GetAudio(index);
-                        this.m_listAudioNew[index2].Play();
+                        this.m_listAudioNew[slot].Stop();
+                        this.m_listAudioNew[slot].loop = loop;
+                        this.m_listAudioNew[slot].clip = this.__GetAudio(index);
+                        this.m_listAudioNew[slot].Play();
                         return;
                     }
                 }
@@ -228,12 +226,12 @@ namespace RENTAREL
             }
 
             // Stops only the first matching slot still playing, so two overlapping copies need two calls.
-            for (int index2 = 0; index2 < this.m_listCurIndex.Count; index2++)
+            for (int slot = 0; slot < this.m_listCurIndex.Count; slot++)
             {
-                if(this.m_listCurIndex[index2] == index && this.m_listAudioNew[index2].isPlaying)
+                if(this.m_listCurIndex[slot] == index && this.m_listAudioNew[slot].isPlaying)
                 {
-                    this.m_listAudioNew[index2].Stop();
-                    this.m_listCurIndex[index2] = -1;
+                    this.m_listAudioNew[slot].Stop();
+                    this.m_listCurIndex[slot] = -1;
                     return;
                 }
             }
@@ -291,15 +289,15 @@ namespace RENTAREL
 
         private AudioClip __GetBGAudio(int index)
         {
-            string text = "";
+            string path = "";
             if (index == 0)
             {
-                text = "Audio/BGM";
+                path = "Audio/BGM";
             }
 
-            if (!string.IsNullOrEmpty(text))
+            if (!string.IsNullOrEmpty(path))
             {
-                return Resources.Load<AudioClip>(text);
+                return Resources.Load<AudioClip>(path);
             }
 
             return null;
@@ -311,113 +309,113 @@ namespace RENTAREL
         /// </summary>
         private AudioClip __GetAudio(int index)
         {
-            string text = "";
+            string path = "";
             switch (index)
             {
                 case 0:
-                    text = "Audio/Button";
+                    path = "Audio/Button";
                     break;
 
                 case 1:
-                    text = "Audio/fire";
+                    path = "Audio/fire";
                     break;
 
                 case 2:
-                    text = "Audio/gold";
+                    path = "Audio/gold";
                     break;
 
                 case 3:
-                    text = "Audio/die";
+                    path = "Audio/die";
                     break;
 
                 case 4:
-                    text = "Audio/win";
+                    path = "Audio/win";
                     break;
 
                 case 5:
-                    text = "Audio/fail";
+                    path = "Audio/fail";
                     break;
 
                 case 6:
-                    text = "Audio/UnlockArea";
+                    path = "Audio/UnlockArea";
                     break;
 
                 case 7:
-                    text = "Audio/CanUnlockSkin";
+                    path = "Audio/CanUnlockSkin";
                     break;
 
                 case 8:
-                    text = "Audio/OpenBox";
+                    path = "Audio/OpenBox";
                     break;
 
                 case 9:
-                    text = "Audio/GetSkinByBox";
+                    path = "Audio/GetSkinByBox";
                     break;
 
                 case 10:
-                    text = "Audio/";
+                    path = "Audio/";
                     break;
 
                 case 11:
-                    text = "Audio/";
+                    path = "Audio/";
                     break;
 
                 case 12:
-                    text = "Audio/";
+                    path = "Audio/";
                     break;
 
                 case 13:
-                    text = "Audio/";
+                    path = "Audio/";
                     break;
 
                 case 14:
-                    text = "Audio/";
+                    path = "Audio/";
                     break;
 
                 case 15:
-                    text = "Audio/";
+                    path = "Audio/";
                     break;
 
                 case 16:
-                    text = "Audio/";
+                    path = "Audio/";
                     break;
 
                 case 17:
-                    text = "Audio/";
+                    path = "Audio/";
                     break;
 
                 case 18:
-                    text = "Audio/";
+                    path = "Audio/";
                     break;
 
                 case 19:
-                    text = "Audio/";
+                    path = "Audio/";
                     break;
 
                 case 20:
-                    text = "Audio/";
+                    path = "Audio/";
                     break;
 
                 case 21:
-                    text = "Audio/";
+                    path = "Audio/";
                     break;
 
                 case 22:
-                    text = "Audio/";
+                    path = "Audio/";
                     break;
 
                 case 23:
-                    text = "Audio/";
+                    path = "Audio/";
                     break;
 
                 case 24:
-                    text = "Audio/";
+                    path = "Audio/";
                     break;
             }
 
-            if (!string.IsNullOrEmpty(text))
+            if (!string.IsNullOrEmpty(path))
             {
-                return Resources.Load<AudioClip>(text);
+                return Resources.Load<AudioClip>(path);
             }
 
             return null;
