@@ -37,7 +37,7 @@ namespace RENTAREL
         /// goes through __OnExit.
         /// </summary>
         private void __Submit() {
-            ToolsManager.Instance.PlayAudio(0);
+            ToolsManager.Instance.PlayAudio((int)AudioLv.normal);
 
             LyGame.ShowToast("提交成功");
             __OnExit();
@@ -46,7 +46,7 @@ namespace RENTAREL
         /// The inputs are cleared before hiding, so reopening the panel starts with empty fields.
         /// </summary>
         private void __OnExit() {
-            ToolsManager.Instance.PlayAudio(0);
+            ToolsManager.Instance.PlayAudio((int)AudioLv.normal);
             m_inputTitle.text = string.Empty;
             m_inputDescription.text = string.Empty;
             UIManager.Instance.HidePanel<PanelFeedBack>();

@@ -55,7 +55,7 @@ namespace RENTAREL
         //复活
         private void __BtnReviveClick()
         {
-            ToolsManager.Instance.PlayAudio(0);
+            ToolsManager.Instance.PlayAudio((int)AudioLv.normal);
             // Revive happens only inside the ad callback, so closing the ad without that callback
             // leaves this panel open.
             AndroidInvoke.LyGame.OpenAd(__ADRevive);
@@ -69,7 +69,7 @@ namespace RENTAREL
         //再来
         private void __BtnRePlayClick()
         {
-            ToolsManager.Instance.PlayAudio(0);
+            ToolsManager.Instance.PlayAudio((int)AudioLv.normal);
             UIManager.Instance.HidePanel<Panel_GameFail>();
             // The panel is hidden before the restart is triggered.
             MainManager.Instance.RestartGame();

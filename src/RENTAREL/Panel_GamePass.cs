@@ -104,7 +104,7 @@ namespace RENTAREL
         //广告领取
         private void __BtnADLingClick()
         {
-            ToolsManager.Instance.PlayAudio(0);
+            ToolsManager.Instance.PlayAudio((int)AudioLv.normal);
             isZhuan = false;
             AndroidInvoke.LyGame.OpenAd(__ADLing);
         }

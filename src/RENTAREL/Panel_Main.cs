@@ -132,7 +132,7 @@ namespace RENTAREL
         //开始游戏
         private void __BtnPlayClick()
         {
-            ToolsManager.Instance.PlayAudio(0);
+            ToolsManager.Instance.PlayAudio((int)AudioLv.normal);
             MainManager.Instance.EnterGame();
             UIManager.Instance.HidePanel<Panel_Main>();
 
@@ -140,7 +140,7 @@ namespace RENTAREL
         //背景音乐
         private void __BtnYinYueClick()
         {
-            ToolsManager.Instance.PlayAudio(0);
+            ToolsManager.Instance.PlayAudio((int)AudioLv.normal);
             // Any value other than 1 counts as off, so a toggle always writes 0 or 1.
             if (gameData.yinYueValue == 1)
             {
@@ -160,7 +160,7 @@ namespace RENTAREL
         //音效
         private void __BtnYinXiaoClick()
         {
-            ToolsManager.Instance.PlayAudio(0);
+            ToolsManager.Instance.PlayAudio((int)AudioLv.normal);
             if (gameData.yinXiaoValue == 1)
             {
                 gameData.yinXiaoValue = 0;
@@ -177,7 +177,7 @@ namespace RENTAREL
         //震动
         private void __BtnShakeClick()
         {
-            ToolsManager.Instance.PlayAudio(0);
+            ToolsManager.Instance.PlayAudio((int)AudioLv.normal);
             if (gameData.isShake)
             {
                 gameData.isShake = false;
@@ -193,7 +193,7 @@ namespace RENTAREL
         //探测器
         private void __BtnFireTimeClick()
         {
-            ToolsManager.Instance.PlayAudio(0);
+            ToolsManager.Instance.PlayAudio((int)AudioLv.normal);
             // With enough coins the upgrade is bought; otherwise a rewarded ad grants it for free.
             // The level cap is enforced only by disabling the button at level 10.
             if (gameData.coin >= ftNeedCoin)
@@ -215,7 +215,7 @@ namespace RENTAREL
         //强化
         private void __BtnQiangHuaClick()
         {
-            ToolsManager.Instance.PlayAudio(0);
+            ToolsManager.Instance.PlayAudio((int)AudioLv.normal);
             if (gameData.coin >= qhNeedCoin)
             {
                 gameData.coin -= qhNeedCoin;
@@ -234,7 +234,7 @@ namespace RENTAREL
         //报酬
         private void __BtnPassCoinClick()
         {
-            ToolsManager.Instance.PlayAudio(0);
+            ToolsManager.Instance.PlayAudio((int)AudioLv.normal);
             if (gameData.coin >= pcNeedCoin)
             {
                 gameData.coin -= pcNeedCoin;
@@ -358,7 +358,7 @@ namespace RENTAREL
         //设置
         private void __BtnSet()
         {
-            ToolsManager.Instance.PlayAudio(0);
+            ToolsManager.Instance.PlayAudio((int)AudioLv.normal);
             // The settings button toggles the visibility of the three setting buttons.
             btnYinYue.gameObject.SetActive(!btnYinYue.gameObject.activeInHierarchy);
             btnYinXiao.gameObject.SetActive(!btnYinXiao.gameObject.activeInHierarchy);
@@ -368,19 +368,19 @@ namespace RENTAREL
         //用户协议
         private void __Protocol()
         {
-            ToolsManager.Instance.PlayAudio(0);
+            ToolsManager.Instance.PlayAudio((int)AudioLv.normal);
             AndroidInvoke.LyGame.ShowUserAgreement();
         }
         //隐私协议
         private void __Privacy()
         {
-            ToolsManager.Instance.PlayAudio(0);
+            ToolsManager.Instance.PlayAudio((int)AudioLv.normal);
             AndroidInvoke.LyGame.ShowPrivacyPolicy();
         }
         //用户反馈
         private void __FeedBack()
         {
-            ToolsManager.Instance.PlayAudio(0);
+            ToolsManager.Instance.PlayAudio((int)AudioLv.normal);
             panelFeedback.SetActive(true);
         }
         private void __Update()

@@ -69,7 +69,7 @@ namespace RENTAREL
         //声音开关
         private void __BtnShengYinClick()
         {
-            ToolsManager.Instance.PlayAudio(0);
+            ToolsManager.Instance.PlayAudio((int)AudioLv.normal);
             // One button drives both music and sound effects. yinYueValue decides the new state
             // and yinXiaoValue is always set to match it.
             if (gameData.yinYueValue == 1) {
@@ -115,7 +115,7 @@ namespace RENTAREL
         }
         private void __BtnZhenDongClick()
         {
-            ToolsManager.Instance.PlayAudio(0);
+            ToolsManager.Instance.PlayAudio((int)AudioLv.normal);
             gameData.isShake = !gameData.isShake;
             MainManager.Instance.SaveGameData();
             __UpdataUI();
@@ -123,29 +123,29 @@ namespace RENTAREL
 
         private void __BtnSureClick()
         {
-            ToolsManager.Instance.PlayAudio(0);
+            ToolsManager.Instance.PlayAudio((int)AudioLv.normal);
             UIManager.Instance.HidePanel<Panel_Set>();
         }
 
         private void __BtnCloseClick()
         {
-            ToolsManager.Instance.PlayAudio(0);
+            ToolsManager.Instance.PlayAudio((int)AudioLv.normal);
             UIManager.Instance.HidePanel<Panel_Set>();
         }
 
         private void __Protocol()
         {
-            ToolsManager.Instance.PlayAudio(0);
+            ToolsManager.Instance.PlayAudio((int)AudioLv.normal);
             LyGame.ShowUserAgreement();
         }
         private void __Privacy()
         {
-            ToolsManager.Instance.PlayAudio(0);
+            ToolsManager.Instance.PlayAudio((int)AudioLv.normal);
             LyGame.ShowPrivacyPolicy();
         }
         private void __FeedBack()
         {
-            ToolsManager.Instance.PlayAudio(0);
+            ToolsManager.Instance.PlayAudio((int)AudioLv.normal);
             panelFeedback.SetActive(true);
         }
         protected override void _RemoveAtAll()
