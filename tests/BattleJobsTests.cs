@@ -239,7 +239,7 @@ public class BattleRulesTests : IDisposable
     }
 
     [Fact]
-    public void AFallingSoldierIsPooledOnce_WhenHitAgainOrWhenTheLevelIsLeft()
+    public void AFallingSoldierIsPooledOnce_WhenHitAgainOrWhenTheLevelIsLeft_AndSoIsAFallingEnemy()
     {
         Play(1);
         Vector3 far = new Vector3(500, 0, 0);
@@ -256,6 +256,19 @@ public class BattleRulesTests : IDisposable
             Assert.Equal(alive + 1, Alive().Count);
             Clear();
         }
+        // An enemy falling as the level is left is pooled once, and its fall scores nothing then.
+        var before = Main.EH.m_enemyDic.Keys.ToList();
+        Main.CreateEnemy(far, Quaternion.identity, null, 1);
+        var dying = Main.EH.m_enemyDic.Keys.Except(before).Single();
+        int score = Main.GetSocre();
+        Main.EH.m_enemyDic[dying].ReduceHp(1);
+        Main.EH.RemoveAtAll();
+        Player.RunSeconds(0.35f);
+        for (int i = 0; i < 1000 && !dying.activeSelf; i++) Main.CreateEnemy(far, Quaternion.identity, null, 1);
+        int enemies = Main.EH.m_enemyDic.Count;
+        Main.CreateEnemy(far, Quaternion.identity, null, 1);
+        Assert.Equal((score, enemies + 1), (Main.GetSocre(), Main.EH.m_enemyDic.Count));
+        Main.EH.RemoveAtAll();
     }
 
     [Fact]

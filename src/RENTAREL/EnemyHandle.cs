@@ -18,6 +18,7 @@ namespace RENTAREL
         Animator m_animator;
         bool isCanMove = true;
         strDelay str;
+        strDelay strDie;
         
         ///*********************接口*********************
         public void Init()
@@ -78,7 +79,7 @@ namespace RENTAREL
                 // Huge mass and drag pin the body during the 0.3 s before it is hidden and pooled.
                 m_rigidbody.mass = 10000;
                 m_rigidbody.drag = 10000;
-                ToolsManager.Instance.DelayCall(0.3f, Die);
+                strDie = ToolsManager.Instance.DelayCall(0.3f, Die);
             }
         }
         void Die()
@@ -146,6 +147,8 @@ namespace RENTAREL
 
         void __RemoveAtAll()
         {
+            // A dying enemy is pooled here, so its pending Die must neither pool it again nor score.
+            ToolsManager.Instance.RemoveDelay(strDie);
             m_objModel.SetActive(false);
             if(str!= null)
             {
