@@ -464,8 +464,7 @@ namespace RENTAREL
                         {
                             Directory.CreateDirectory(dirPath);
                         }
-                        byte[] buffer = fileByte;
-                        File.WriteAllBytes(dirPath + name, buffer);
+                        File.WriteAllBytes(dirPath + name, fileByte);
                     }
                     else
                     {
@@ -501,8 +500,7 @@ namespace RENTAREL
                     {
                         Directory.CreateDirectory(dirPath);
                     }
-                    byte[] buffer = fileByte;
-                    File.WriteAllBytes(dirPath + name, buffer);
+                    File.WriteAllBytes(dirPath + name, fileByte);
 
                     if (callback != null)
                         callback(true);
@@ -735,10 +733,9 @@ namespace RENTAREL
                             {
                                 Directory.CreateDirectory(dirPath);
                             }
-                            byte[] buffer = fileByte;
                             string newPath = dirPath + name + ".assetbundle";
                             Debug.Log("热更写入:" + newPath);
-                            File.WriteAllBytes(newPath, buffer);
+                            File.WriteAllBytes(newPath, fileByte);
                         }
                         else
                         {
@@ -788,10 +785,9 @@ namespace RENTAREL
                     {
                         Directory.CreateDirectory(dirPath);
                     }
-                    byte[] buffer = fileByte;
                     string newPath = dirPath + name;
                     Debug.Log("写入地址:" + newPath);
-                    File.WriteAllBytes(newPath, buffer);
+                    File.WriteAllBytes(newPath, fileByte);
 
                     if (callback != null)
                         callback(true);
@@ -837,8 +833,7 @@ namespace RENTAREL
         //根据平台读取地址
         private string __FromPlatformGetPath()
         {
-            RuntimePlatform platform = Application.platform;
-            switch (platform)
+            switch (Application.platform)
             {
                 case RuntimePlatform.WindowsPlayer:
                 case RuntimePlatform.WindowsEditor:
