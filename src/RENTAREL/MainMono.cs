@@ -51,7 +51,7 @@ namespace RENTAREL
 
         public void ReadNetImage2(string pathf, Vector2 size, RawImage raw)
         {
-            StartCoroutine(GetText(pathf, size, raw));
+            StartCoroutine(__ReadNetImage2(pathf, size, raw));
 
         }
 
@@ -184,7 +184,7 @@ namespace RENTAREL
         }
 
         // 异步下载并设置图片
-        public IEnumerator LoadImage(string path, RawImage callback)
+        public IEnumerator LoadImage(string path, RawImage raw)
         {
             using (WWW www = new WWW(path))
             {
@@ -193,28 +193,28 @@ namespace RENTAREL
 
                 if (www.error != null)
                 {
-                    if (callback != null)
+                    if (raw != null)
                     {
                         var lose = Resources.Load("Default/6666667")as Texture;
-                        callback.texture = lose;
+                        raw.texture = lose;
 
                     }
 
                 }
                 else if (www.isDone)
                 {
-                    if (callback != null)
+                    if (raw != null)
                     {
-                        callback.texture = www.texture;
+                        raw.texture = www.texture;
 
                     }
                 }
                 else
                 {
-                    if (callback != null)
+                    if (raw != null)
                     {
                         var lose = Resources.Load("Default/6666667")as Texture;
-                        callback.texture = lose;
+                        raw.texture = lose;
 
                     }
                 }
@@ -253,7 +253,7 @@ namespace RENTAREL
         /// sets the initial allocation. On a network or HTTP error only a log is written, and the
         /// image keeps its texture.
         /// </summary>
-        private IEnumerator GetText(string pathf, Vector2 size, RawImage raw)
+        private IEnumerator __ReadNetImage2(string pathf, Vector2 size, RawImage raw)
         {
             using (UnityWebRequest www = UnityWebRequest.Get(pathf))
             {
@@ -315,9 +315,9 @@ namespace RENTAREL
             Texture2D texture = targetFile.texture;
             Sprite sprite = Sprite.Create(targetFile.texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
             targetFile.Dispose();
-            var but = button.GetComponent<Image>();
-            but.sprite = sprite;
-            but.SetNativeSize();
+            var image = button.GetComponent<Image>();
+            image.sprite = sprite;
+            image.SetNativeSize();
 
 
             if (!button.gameObject.activeInHierarchy)
