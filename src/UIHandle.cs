@@ -47,7 +47,6 @@ public class UIHandle : MonoBehaviour {
     void __Calculation() {
 
         RectTransform rectTransform = adBox.GetComponent<RectTransform>();
-        Vector2 screenSize = new Vector2(Screen.width, Screen.height);
         float height = 2248;
         float width = height / Screen.height * Screen.width;
 

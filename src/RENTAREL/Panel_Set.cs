@@ -168,20 +168,20 @@ namespace RENTAREL
 
             //ad表示  标记表示ad这个对象
             Transform ad = m_myTran.Find("AdPage");
-            RectTransform ad2 = ad.GetComponent<RectTransform>();
+            RectTransform adRect = ad.GetComponent<RectTransform>();
             // The ad SDK takes per-mille values of a 2248-high reference screen. Width is scaled
             // by the real aspect ratio: on 1080x2400, adWidth = 2248/2400*1080 ≈ 1011.6.
             float adHeight = 2248;
             float adWidth = (2248f / Screen.height) * Screen.width;
 
-            percentWidth = (int)(ad2.sizeDelta.x / adWidth * 1000);
-            percentHeight = (int)(ad2.sizeDelta.y / adHeight * 1000);
+            percentWidth = (int)(adRect.sizeDelta.x / adWidth * 1000);
+            percentHeight = (int)(adRect.sizeDelta.y / adHeight * 1000);
 
             // localPosition is the AdPage's centre, so half its size is taken off to get the left
             // edge and top edge. A centred AdPage the size of the screen gives left 0 and top 0. Y is
             // flipped because the SDK counts downward from the top.
-            percentLeft = (int)(((adWidth / 2.0f) + ad.localPosition.x - ad2.sizeDelta.x / 2.0f) / adWidth * 1000);
-            percentTop = (int)(((adHeight / 2.0f) - ad.localPosition.y - ad2.sizeDelta.y / 2.0f) / adHeight * 1000);
+            percentLeft = (int)(((adWidth / 2.0f) + ad.localPosition.x - adRect.sizeDelta.x / 2.0f) / adWidth * 1000);
+            percentTop = (int)(((adHeight / 2.0f) - ad.localPosition.y - adRect.sizeDelta.y / 2.0f) / adHeight * 1000);
         }
         private void __OpenExpressAd() {
             LyGame.OpenAdExpress(percentTop, percentLeft, percentWidth, percentHeight);
