@@ -157,7 +157,7 @@ namespace RENTAREL
                     case panelLevel.Tips: panelClone.transform.SetParent(Com.m_tranCanvas.Find("Tips")); break;
                 }
 
-                (panelClone.GetComponent("RectTransform") as RectTransform).anchoredPosition = Vector2.zero;
+                panelClone.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
             }
             else
             {

@@ -112,11 +112,6 @@ namespace UnityEngine
             foreach (var c in m_components) if (type.IsInstanceOfType(c) && !c.m_destroyed) return c;
             return null;
         }
-        public Component GetComponent(string type)
-        {
-            foreach (var c in m_components) if (!c.m_destroyed && c.GetType().Name == type) return c;
-            return null;
-        }
         public T GetComponentInChildren<T>() => m_transform.GetComponentInChildren<T>();
         public T GetComponentInParent<T>() => m_transform.GetComponentInParent<T>();
 
