@@ -215,8 +215,7 @@ namespace RENTAREL
             {
                 parent = Com.m_tranEffectGroup;
             }
-            ToolsManager.Instance.ABLoadObjAsync(name, pos, Quaternion.Euler(rota), parent, (GameObject Obj) => {
-                GameObject effect = Obj;
+            ToolsManager.Instance.ABLoadObjAsync(name, pos, Quaternion.Euler(rota), parent, (GameObject effect) => {
                 // The text child must be at "Canvas/Text"; if it is missing the effect is shown
                 // without its parameter.
                 Transform tranText = effect.transform.Find("Canvas/Text");

@@ -83,7 +83,7 @@ namespace RENTAREL
 
             m_v2Scene = new Vector2(Screen.width, Screen.height);
             // Layer mask value 256 is bit 8, so only layer 8 is selected.
-            canDrag = (LayerMask)256;
+            canDrag = 256;
             car = GameObject.Find("car").transform;
             firePos = car.Find("firePos");
             OwnSoldier = GameObject.Find("OwnSolider").transform;
