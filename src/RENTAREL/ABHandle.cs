@@ -19,7 +19,7 @@ namespace RENTAREL
         /// Holds full bundle paths, not bare names, once for each load in flight; each entry is
         /// removed when its load finishes or fails.
         /// </summary>
-        private List<string> isLoadBundle;
+        private List<string> loadingBundleList;
 
         MainMono Com;
         public ABHandle()
@@ -112,9 +112,9 @@ namespace RENTAREL
         {
             // Callers must pass the full bundle path as stored by the async loaders, not the bare
             // name, or this always returns false.
-            if (isLoadBundle != null)
+            if (loadingBundleList != null)
             {
-                return isLoadBundle.Contains(str);
+                return loadingBundleList.Contains(str);
             }
             return false;
 
@@ -122,7 +122,7 @@ namespace RENTAREL
         private void __Init()
         {
             ABDic = new Dictionary<string, AssetBundle>();
-            isLoadBundle = new List<string>();
+            loadingBundleList = new List<string>();
         }
 
 
@@ -173,10 +173,10 @@ namespace RENTAREL
                 // The path is listed once for each request in flight, so a second request for a
                 // path already being fetched is fetched too and called back as well.
                 {
-                    isLoadBundle.Add(path);
+                    loadingBundleList.Add(path);
                     Com.GetAssetBundle(path, delegate (AssetBundle myBundle)
                     {
-                        isLoadBundle.Remove(path);
+                        loadingBundleList.Remove(path);
                         // A bundle cached meanwhile (by the first of two requests, or a sync load)
                         // is the one used.
                         if (ABDic.ContainsKey(str)) myBundle = ABDic[str];
@@ -215,10 +215,10 @@ namespace RENTAREL
             else
             {
                 {
-                    isLoadBundle.Add(path);
+                    loadingBundleList.Add(path);
                     Com.GetAssetBundle(path, delegate (AssetBundle myBundle)
                     {
-                        isLoadBundle.Remove(path);
+                        loadingBundleList.Remove(path);
                         if (ABDic.ContainsKey(str)) myBundle = ABDic[str];
                         if (myBundle != null && myBundle.mainAsset != null)
                         {
@@ -290,10 +290,10 @@ namespace RENTAREL
             {
 
                 {
-                    isLoadBundle.Add(PathURL);
+                    loadingBundleList.Add(PathURL);
                     Com.GetAssetBundle(PathURL, delegate (AssetBundle myBundle)
                     {
-                        isLoadBundle.Remove(PathURL);
+                        loadingBundleList.Remove(PathURL);
                         if (ABDic.ContainsKey(str)) myBundle = ABDic[str];
                         if (myBundle != null && myBundle.mainAsset != null)
                         {

@@ -21,7 +21,7 @@ namespace RENTAREL
             public EnemyHandle EH;
             public GameDataHandle GDH;
             #endregion
-            private GameState ss;
+            private GameState state;
 
             //地图是否Play
             public GameState MapState;
@@ -102,10 +102,10 @@ namespace RENTAREL
             }
             public GameState State
             {
-                get { return ss; }
+                get { return state; }
                 set
                 {
-                    ss = value;
+                    state = value;
                 }
             }
 
