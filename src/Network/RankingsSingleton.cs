@@ -23,8 +23,8 @@ namespace Network {
         public int user_Id;
         public string user_name;
         public string user_image;
-        private RankBackData m_Data1;
-        private RankBackData m_Data2;
+        private RankBackData m_ScoreRankData;
+        private RankBackData m_LevelRankData;
         
 
 
@@ -154,7 +154,7 @@ namespace Network {
 
         void __BeginNetwordLogin()
         {
-            __NetwordLogin(__NetWordLogin);
+            __NetwordLogin(__NetwordLoginResult);
         }
 
         /// <summary>
@@ -162,7 +162,7 @@ namespace Network {
         /// that case user_Id stays 0 and the later requests are skipped. The avatar comes from the
         /// local "PlayerAvatar" pref, which is 0 when that pref is unset.
         /// </summary>
-        void __NetWordLogin(UserInfo info) {
+        void __NetwordLoginResult(UserInfo info) {
             if (info == null)
             {
                 return;
@@ -230,9 +230,9 @@ namespace Network {
 
 
         /// <summary>
-        /// Results are cached by type: 1 goes to m_Data1 and 0 to m_Data2. Other types reach the
-        /// callback without being cached. On failure a toast is shown and the callback is not
-        /// called.
+        /// Results are cached by type: 1 goes to m_ScoreRankData and 0 to m_LevelRankData. Other
+        /// types reach the callback without being cached. On failure a toast is shown and the
+        /// callback is not called.
         /// </summary>
         void __RankRequest(int type,Action<RankBackData> callback)
         {
@@ -260,11 +260,11 @@ namespace Network {
                     {
                         if (type == 1)
                         {
-                            m_Data1 = bData;
+                            m_ScoreRankData = bData;
 
                         }
                         else if (type == 0) { 
-                            m_Data2 = bData;
+                            m_LevelRankData = bData;
                         }
                         if (callback != null) {
                             callback.Invoke(bData);
