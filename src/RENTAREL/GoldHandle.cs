@@ -367,7 +367,7 @@ namespace RENTAREL
         /// <returns></returns>
         public string __CountStringGold(int _money)
         {
-            float money = (float)_money;               //转换类型以计算
+            float money = _money;               //转换类型以计算
 
             string strGold = money.ToString();
             // Values are truncated to one decimal, not rounded. 1000 stays "1000", 1234 gives
