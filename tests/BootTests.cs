@@ -6,7 +6,7 @@ using System.Text;
 using System.Threading.Tasks;
 using Xunit;
 
-// G1 (issue 6): the boot scene copies the bundles and tables, checks the hot-update server and goes on to the menu.
+// G1: the boot scene copies the bundles and tables, checks the hot-update server and goes on to the menu.
 public class BootTests
 {
     static readonly string Server = new Uri(Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../stubs/HotFixServer/"))).AbsoluteUri;

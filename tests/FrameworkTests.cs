@@ -9,7 +9,7 @@ using UnityEngine.UI;
 using Xunit;
 using static GameRun;
 
-// The framework's calls (issue 7) through the running main scene: G12 settings, the feedback panel, F3 bundles,
+// The framework's calls through the running main scene: G12 settings, the feedback panel, F3 bundles,
 // F4 pictures, F5 effects, F7 helpers, F8 timers, F9 audio, F11 ad buttons; then the rules they rest on.
 [Collection("Game")]
 public class FrameworkTests : IDisposable

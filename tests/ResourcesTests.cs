@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 4: every level LevelHandle can ask for is a lane with barracks to destroy and a game-over cube (issue 14: and a platform that ends clear of them).
+// Every level LevelHandle can ask for is a lane with barracks to destroy, a game-over cube and a platform that ends clear of them.
 public class ResourcesTests
 {
     [Fact]

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 9: the three slips, each caught where the game shows it (the picture numbers' test is F3's too).
+// Three slips, each caught where the game shows it (the picture numbers' test is F3's too).
 [Collection("Game")]
 public class SlipsTests
 {
